@@ -1,0 +1,67 @@
+using UnityEngine;
+
+public class PurchaseManager {
+	
+	public static void PurchaseRestore(JSONObject json)
+	{
+		string receipt = Util.ToStringJSon(json, "productId");
+
+		Util.Log (json.ToString () +":"+receipt);
+		Packages package = InstanceDB.Instance.GetPackageForIAP (receipt);
+		if(package == null)return;
+		
+		Util.Log(package.Id+"");
+		package.Purchased = true;
+		
+		SetFullPackagePurchase (package.Id);
+	}
+	
+	public static void PurchaseRestore(string receipt)
+	{
+		Util.Log ("receipt : " + receipt);
+		Packages package = InstanceDB.Instance.GetPackageForIAP (receipt);
+		if(package == null)return;
+		package.Purchased = true;
+		UnityPrefs.SetInt (package.PurchaseKey, 1);
+		SetFullPackagePurchase (package.Id);
+	}
+	
+	public static void SetFullPackagePurchase(int packageId)
+	{
+		//전체 패키지 구매 여부 (한글블럭 4단계, 자유단어 어휘력 UP, 자유단어 받아쓰기 UP)
+		Packages package = GetPackage (3);
+		if (package.Id == packageId) 
+		{
+			AppData.Instance.FullPackagePurchased = package.Purchased;
+		}
+		
+		if (!AppData.Instance.FullPackagePurchased) 
+		{
+			Packages package2 = GetPackage (2);
+			Packages package3 = GetPackage (1);
+			AppData.Instance.FullPackagePurchased = package2.Purchased && package3.Purchased;
+		}
+
+		//완전 자유 단어 구매
+		if(!AppAgent.USE_CATEGORY_SUBJECTWORD){return;}
+
+		Packages subjectPackage = GetPackage (5);
+		
+		if (subjectPackage.Id == packageId) 
+		{
+			AppData.Instance.FullPackageV2Purchased = subjectPackage.Purchased;
+		}
+		
+		if (!AppData.Instance.FullPackageV2Purchased) 
+		{
+			Packages package2 = GetPackage (4);
+			AppData.Instance.FullPackageV2Purchased = package2.Purchased && package.Purchased;
+		}
+	}
+
+	private static Packages GetPackage(int categoryId)
+	{
+		Category category = InstanceDB.Instance.GetCategory (categoryId);
+		return InstanceDB.Instance.GetPackage (category.Packages[0]);
+	}
+}
