@@ -7,7 +7,11 @@ public class AniButton : MonoBehaviour {
 
     bool isPlaying = false;
 
-    void OnClick() {}
+    void OnClick() {
+        if (isPlaying) { return; }
+        isPlaying = true;
+        StartCoroutine(ClickAnimation());
+    }
 
     UIWidget widget;
 

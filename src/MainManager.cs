@@ -64,7 +64,7 @@ public class MainManager : MonoBehaviour , IApiLoader , KidsLockListener  {
 
 		if(AppData.Instance.chargePopup != "main")
 		{
-			StartCoroutine("OpenEventPopup");
+			Invoke("OpenEventPopup", AppData.Instance.PopupDelay);
 		}
 		
 		if(Application.isEditor){
