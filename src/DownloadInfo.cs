@@ -20,7 +20,7 @@ public enum DownloadStatus {
 }
 
 public interface IZipperForMono {
-    IZipper GetUnzipInfo ();
+    void UnzipSuccess ();
     void DownloadSuccess ();
     void UnzipFailed ();
 }

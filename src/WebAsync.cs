@@ -585,7 +585,7 @@ public class WebAsync {
 			}
 		}
 		else {
-			RegisteredWaitHandle rwh = (RegisteredWaitHandle)state;
+			RegisteredWaitHandle rwh = state as RegisteredWaitHandle;
 			if (rwh != null) {
 				rwh.Unregister(null);
 			}

@@ -1,0 +1,6 @@
+public enum ContentsMenuType
+{
+	Consonant,
+	Consists,
+	SubjectWord
+}

@@ -1,0 +1,4 @@
+public interface ForceClosePopup
+{
+	void ForceClose();
+}

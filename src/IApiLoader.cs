@@ -1,0 +1,5 @@
+public interface IApiLoader
+{
+	void AddMaxProgress(float value);
+	void ApiLoadEnd();
+}

@@ -1,0 +1,5 @@
+public interface IInfoExecuter
+{
+	void ExecuteYes();
+	void ExecuteNo();
+}

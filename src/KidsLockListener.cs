@@ -1,0 +1,4 @@
+public interface KidsLockListener
+{
+	void SuccessEvent();
+}

@@ -1,0 +1,6 @@
+public enum KidslockBallType
+{
+	Red,
+	Yellow,
+	Blue
+}

@@ -1,0 +1,10 @@
+using System.Net;
+
+/// <summary>
+/// Shared between a WebAsync coroutine and the thread-pool callbacks of its request.
+/// </summary>
+public class RequestState
+{
+	public WebRequest webRequest;
+	public string errorMessage;
+}
