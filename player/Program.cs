@@ -13,7 +13,7 @@ using System.IO;
 using System.Threading;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static void Main()
 	{
@@ -55,9 +55,11 @@ static class Program
 /// <summary>The commands of standard input, one line each.</summary>
 public static class PlayerCommands
 {
-	/// <summary>Runs one command line; false when it asks to quit.</summary>
-	public static bool Run(string line, TextWriter output)
+	/// <summary>Runs one command line, writing what it prints to output (the console by default);
+	/// false when it asks to quit.</summary>
+	public static bool Run(string line, TextWriter output = null)
 	{
+		if (output == null) output = Console.Out;
 		line = line.Trim();
 		if (line.Length == 0 || line.StartsWith("#")) return true;
 		string[] parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
@@ -75,7 +77,7 @@ public static class PlayerCommands
 					EngineHost.Frame();
 					return true;
 				case "show":
-					output.Write(Show.Print(parts.Length > 1 ? line.Substring(5).Trim() : null));
+					output.Write(Show.Print(parts.Length > 1 ? line.Substring(4).Trim() : null));
 					return true;
 			}
 			if (parts.Length < 2)

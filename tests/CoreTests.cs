@@ -1,0 +1,98 @@
+// The catalog's purchase rules, the unzip of bundles, and the HTTP client.
+using System.IO;
+using System.Net;
+using UnityEngine;
+using Xunit;
+
+public class CoreTests
+{
+	static void LoadCatalog(AppRun app)
+	{
+		JSONObject json = new JSONObject(File.ReadAllText(Path.Combine(app.DataDir, "catalog.json")));
+		InstanceDB.Instance.LoadApiProduct(json);
+		InstanceDB.Instance.LoadApiPkg(json);
+	}
+
+	static void Buy(int categoryId)
+	{
+		Packages package = InstanceDB.Instance.GetPackage(InstanceDB.Instance.GetCategory(categoryId).Packages[0]);
+		package.Purchased = true;
+		PurchaseManager.SetFullPackagePurchase(package.Id);
+	}
+
+	[Fact]
+	public void PartsBoughtTogetherMakeTheFullPackageAndCloseTheDiscountEvent()
+	{
+		using (AppRun app = new AppRun(boot: false))
+		{
+			AppAgent.Init("device", "G", "1.0.0", "ko");
+			LoadCatalog(app);
+			Assert.True(InstanceDB.Instance.IsOpenDCEvent());
+			Assert.True(InstanceDB.Instance.IsOpenThirdDCEvent());
+			Buy(1);
+			Assert.True(InstanceDB.Instance.IsOpenDCEvent());
+			Assert.False(AppData.Instance.FullPackagePurchased);
+			Buy(2);
+			Assert.False(InstanceDB.Instance.IsOpenDCEvent());
+			Assert.True(AppData.Instance.FullPackagePurchased);
+			Assert.False(AppData.Instance.FullPackageV2Purchased);
+			Buy(4);
+			Assert.False(AppData.Instance.FullPackageV2Purchased);
+			Buy(3);
+			Assert.True(AppData.Instance.FullPackageV2Purchased);
+		}
+	}
+
+	[Fact]
+	public void BuyingAHiddenFullPackageClosesTheDiscountEventAndOpensItsCategories()
+	{
+		using (AppRun app = new AppRun(boot: false))
+		{
+			AppAgent.Init("device", "G", "1.0.0", "ko");
+			LoadCatalog(app);
+			Buy(3);
+			Assert.False(InstanceDB.Instance.IsOpenDCEvent());
+			Assert.True(AppData.Instance.FullPackagePurchased);
+			Assert.True(InstanceDB.Instance.GetPackage(InstanceDB.Instance.GetCategory(1).Packages[0]).Purchased);
+			Assert.False(InstanceDB.Instance.GetPackage(InstanceDB.Instance.GetCategory(4).Packages[0]).Purchased);
+		}
+	}
+
+	[Fact]
+	public void TheInitBundleUnpacksOnceAndABrokenOneIsKeptForTheNextStart()
+	{
+		using (AppRun app = new AppRun())
+		{
+			app.Until(() => File.Exists(AppAgent.ContentsFolder + "consonant/01/1.png"));
+			app.Until(() => !File.Exists(AppAgent.CacheFolder + "init.zip"));
+
+			string resources = Path.Combine(app.AppDir, "..", "resources");
+			Directory.CreateDirectory(resources);
+			foreach (string f in Directory.GetFiles(EngineHost.ResourcesRoot)) File.Copy(f, Path.Combine(resources, Path.GetFileName(f)));
+			File.WriteAllText(Path.Combine(resources, "init.bytes"), "not a zip");
+			PlayerPrefs.SetInt(Installer.VERSION, 0);
+			app.Start();
+			EngineHost.ResourcesRoot = resources;
+			app.Until(() => app.Output.Contains("failed"));
+			Assert.True(File.Exists(AppAgent.CacheFolder + "init.zip"));
+		}
+	}
+
+	[Fact]
+	public void HttpGetGivesTheBodyAndAnUnreachableServerGivesError()
+	{
+		using (AppRun app = new AppRun(boot: false))
+		{
+			string body = null;
+			HttpInstance.Instance.GetHttpContent(ApiUtil.GetApiPing(), false, v => body = v);
+			app.Until(() => body != null);
+			Assert.Equal("1000", body);
+
+			app.Server.Stop();
+			body = null;
+			HttpInstance.Instance.GetHttpContent(ApiUtil.GetApiPing(), false, v => body = v);
+			app.Until(() => body != null, 40);
+			Assert.Equal("error", body);
+		}
+	}
+}
