@@ -202,6 +202,7 @@ public class Util
 		}
 
 		Texture2D tex = new Texture2D(2, 2);
+		tex.name = Path.GetFileName(filePath);
 		tex.LoadImage(File.ReadAllBytes(filePath));
 		texture.mainTexture = tex;
 		SetImage(texture, 1, sizeUp, true);
