@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: Transform and the engine's own components (colliders, camera,
 // audio source).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine

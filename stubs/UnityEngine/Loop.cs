@@ -92,7 +92,6 @@ namespace UnityEngine
         internal static int suppress;
         internal static bool buildingTemplate, buildingLevel;
         internal static object pendingLevel;
-        internal static int loadedLevel = -1;
         internal static string loadedLevelName = "";
 
         // ---- driver API ----
@@ -171,7 +170,7 @@ namespace UnityEngine
             while (posted.TryDequeue(out _)) { }
             keysNext.Clear(); keysDown.Clear();
             pendingLevel = null; Quitting = false; suppress = 0; buildingTemplate = buildingLevel = false;
-            loadedLevel = -1; loadedLevelName = "";
+            loadedLevelName = "";
             Resources.Forget();
             PlayerPrefs.Forget();
             HostActivity.Forget();
@@ -213,7 +212,6 @@ namespace UnityEngine
             FlushDestroys();
             foreach (var go in objects.ToArray())
                 if (!go.destroyed && go.transform.parentT == null && !go.keep) DestroyNow(go);
-            loadedLevel = index;
             loadedLevelName = levels[index].name;
             levelNew.Clear();
             suppress++;

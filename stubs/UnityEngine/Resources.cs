@@ -55,7 +55,7 @@ namespace UnityEngine
                     : AudioClip.FromBytes(bytes, Path.GetExtension(file));
             }
             else if (kind == "image" || kind == null && path.StartsWith("Image/")) { asset = new Texture2D(1, 1); fileKind = "image"; }
-            else if (kind == "audio") asset = new AudioClip { len = 1 };
+            else if (kind == "audio") { asset = new AudioClip { len = 1 }; fileKind = "audio"; }
             else return null;
             asset.objName = name;
             cache[path + "|" + kind] = cache[path + "|" + fileKind] = asset;

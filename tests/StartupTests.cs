@@ -1,0 +1,119 @@
+// Start-up through the intro to the main screen, the update check, and the main screen's own jobs.
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StartupTests
+{
+	[Fact]
+	public void FirstStartUnpacksRunsTheApiChainAndLoadsMainThenGoesOnFromPrefsWithTheServerDown()
+	{
+		using (AppRun app = new AppRun())
+		{
+			app.Until(() => GameObject.Find("Intro") != null || Application.loadedLevelName == "Main");
+			app.ToMain();
+			Assert.True(File.Exists(AppAgent.ContentsFolder + "subjectword/01/4b.png"));
+			Assert.True(File.Exists(AppAgent.CacheFolder + "banner_consonant.png"));
+			Assert.NotEmpty(InstanceDB.Instance.GetWordDic("consonant"));
+			Assert.Contains("[host] restore", app.Output);
+			Assert.Equal(1, PlayerPrefs.GetInt(Installer.VERSION, 0) == new Installer().currentVersion ? 1 : 0);
+
+			app.Server.Stop();
+			int copies = Count(app.Output, "file copy end");
+			app.Start();
+			app.ToMain();
+			Assert.Equal(copies, Count(app.Output, "file copy end"));
+			Assert.NotNull(InstanceDB.Instance.GetCategory(1));
+		}
+	}
+
+	[Fact]
+	public void WithNeitherServerNorKeptAnswersTheAppSaysSoAndQuits()
+	{
+		using (AppRun app = new AppRun(boot: false))
+		{
+			app.Server.Stop();
+			EngineHost.Boot();
+			app.Until(() => EngineHost.Quitting, 60);
+			Assert.Contains("[host] toast: 네트워크에 연결할 수 없습니다", app.Output);
+			Assert.NotEqual("Main", Application.loadedLevelName);
+		}
+	}
+
+	[Fact]
+	public void ANewerServerVersionAsksTheHostToUpdateAndContinueAppGoesOn()
+	{
+		using (AppRun app = new AppRun(data => Edit(data, "version.json", "\"lastVer\": \"1.0.0\"", "\"lastVer\": \"1.0.1\"")))
+		{
+			app.Until(() => app.Output.Contains("[host] appUpdate"));
+			Assert.Contains(AppData.Instance.GetUpdateInfo(), app.Output);
+			app.ToMain();
+			Assert.DoesNotContain("abtest", app.Output);
+		}
+	}
+
+	[Fact]
+	public void MainScreenFitsATallScreenPlaysMusicRegistersPushAndOpensTheEventPopupAfterThePingDelay()
+	{
+		using (AppRun app = new AppRun(boot: false))
+		{
+			EngineHost.ScreenWidth = 1080;
+			EngineHost.ScreenHeight = 1920;
+			try
+			{
+				EngineHost.Boot();
+				app.Until(() => Application.loadedLevelName == "Main");
+				EngineHost.Frame();
+				Assert.Equal(2275, AppData.Instance.ScreenHeight);
+				Assert.Equal(-777.5f, GameObject.Find("MainManager").GetComponent<MainManager>().contentsGroup.clipRange.y);
+				Assert.Null(GameObject.Find("DcEventPopup(Clone)"));
+				app.Until(() => GameObject.Find("DcEventPopup(Clone)") != null, 3);
+				Assert.Matches("play bgm0[123]", app.Output);
+				app.Until(() => UnityPrefs.GetString("push_token") != string.Empty);
+				Assert.Contains("[host] registerGCM", app.Output);
+
+				GameObject.Find("MainManager").GetComponent<MainManager>().StopBGM();
+				Assert.False(GameObject.Find("MainManager").GetComponent<AudioSource>().isPlaying);
+			}
+			finally
+			{
+				EngineHost.ScreenWidth = 1280;
+				EngineHost.ScreenHeight = 720;
+			}
+		}
+	}
+
+	[Fact]
+	public void HttpClientPostsPutsDeletesAndChecksTheNetwork()
+	{
+		using (AppRun app = new AppRun(boot: false))
+		{
+			AppAgent.Init("device", "G", "1.0.0", "ko");
+			string post = null, put = null, delete = null;
+			bool? net = null;
+			HttpInstance.Instance.GetPostHttpContent(ApiUtil.GetApiRegisterPush("token1"), string.Empty, false, false, v => post = v);
+			HttpInstance.Instance.GetPutHttpContent("v1/push/register/app/G/device/token2", "{}", false, false, v => put = v);
+			HttpInstance.Instance.GetDelContent("v1/push/unregister/app/device", false, v => delete = v);
+			HttpInstance.Instance.CheckNet(v => net = v);
+			app.Until(() => post != null && put != null && delete != null && net != null);
+			Assert.Contains("\"token\":\"token1\"", post);
+			Assert.Contains("\"status\":0", put);
+			Assert.Contains("\"status\":0", delete);
+			Assert.True(net);
+			Assert.True(HttpInstance.Instance.CheckForInternetConnection());
+		}
+	}
+
+	static int Count(string text, string part)
+	{
+		return text.Split(part).Length - 1;
+	}
+
+	internal static void Edit(string dataDir, string file, string from, string to)
+	{
+		string path = Path.Combine(dataDir, file);
+		string text = File.ReadAllText(path);
+		Assert.Contains(from, text);
+		File.WriteAllText(path, text.Replace(from, to));
+	}
+}
