@@ -193,9 +193,9 @@ public static class MainLevel
 
 		// The three characters that jump in on the contents page.
 		Transform cast = Build.Obj("Characters", page.transform).transform;
-		ui.aniPororo = Character<AniMainPororo>(cast, "AniMainPororo", "main_pororo", -450);
-		ui.aniCrong = Character<AniMainCrong>(cast, "AniMainCrong", "main_crong", 0);
-		ui.aniEdie = Character<AniMainEdie>(cast, "AniMainEdie", "main_edie", 450);
+		ui.aniPororo = Character<AniMainPororo>(cast, "AniMainPororo", "main_char_01", -450);
+		ui.aniCrong = Character<AniMainCrong>(cast, "AniMainCrong", "main_char_02", 0);
+		ui.aniEdie = Character<AniMainEdie>(cast, "AniMainEdie", "main_char_03", 450);
 		ui.aniCrong.GetComponent<UISprite>().atlas = AtlasManager.Instance.GetMainAtlas();
 		group.aniPororo = ui.aniPororo;
 		group.aniCrong = ui.aniCrong;

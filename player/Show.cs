@@ -44,16 +44,16 @@ public static class Show
 			else if (w is UITexture)
 			{
 				Texture tex = ((UITexture)w).mainTexture;
-				sb.Append(" [texture ").Append(tex == null ? "-" : tex.name);
+				sb.Append(" [texture ").Append(tex == null ? "-" : tex.name == "" ? "(unnamed)" : tex.name);
 			}
 			else sb.Append(" [widget");
-			if (w.alpha < 1f) sb.Append(" alpha ").Append(w.alpha.ToString("0.##", CultureInfo.InvariantCulture));
+			if (w.alpha < 0.995f) sb.Append(" alpha ").Append(w.alpha.ToString("0.##", CultureInfo.InvariantCulture));
 			sb.Append(']');
 		}
 		UISlider slider = t.GetComponent<UISlider>();
 		if (slider != null) sb.Append(" [slider ").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
 		UIPanel panel = t.GetComponent<UIPanel>();
-		if (panel != null && panel.alpha < 1f) sb.Append(" [panel alpha ").Append(panel.alpha.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
+		if (panel != null && panel.alpha < 0.995f) sb.Append(" [panel alpha ").Append(panel.alpha.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
 		sb.Append('\n');
 		for (int i = 0; i < t.childCount; i++) Add(sb, t.GetChild(i), depth + 1);
 	}

@@ -306,14 +306,15 @@ namespace UnityEngine
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Dictionary<(Type, string, Type), MethodInfo> cache = new Dictionary<(Type, string, Type), MethodInfo>();
 
-        /// <summary>With a value: a one-parameter overload it fits, else a parameterless one. Without:
+        /// <summary>The most derived class declaring the name wins (so an override is reached). Among its
+        /// methods, with a value: a one-parameter overload it fits, else a parameterless one. Without:
         /// a parameterless one, else a one-parameter one taking null.</summary>
         internal static MethodInfo Find(Type type, string name, object value)
         {
             var key = (type, name, value?.GetType());
             if (cache.TryGetValue(key, out var hit)) return hit;
             MethodInfo one = null, none = null;
-            for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (var t = type; t != null && t != typeof(MonoBehaviour) && one == null && none == null; t = t.BaseType)
                 foreach (var m in t.GetMethods(All))
                 {
                     if (m.Name != name || m.IsGenericMethodDefinition) continue;
