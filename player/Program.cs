@@ -36,6 +36,7 @@ public static class Program
 			if (lines.TryTake(out line))
 			{
 				if (!PlayerCommands.Run(line, Console.Out)) break;
+				EngineHost.Frame();
 			}
 			else if (lines.IsCompleted) break;
 			else EngineHost.Wait(1f / 60f);
