@@ -78,7 +78,9 @@ public class UIAtlas : MonoBehaviour
 public class UISlider : MonoBehaviour
 {
 	public Transform foreground;
-	public float value;
+	[SerializeField] float mValue;
+	/// <summary>Kept between 0 and 1.</summary>
+	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
 }
 
 // A text field. The label shows the value; OnInput is the typed text arriving (followed by
