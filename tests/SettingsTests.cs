@@ -1,0 +1,156 @@
+// Settings, kids lock, review offer, back key and TV button, driven from the player as a user would.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SettingsTests
+{
+	const string Set = "SettingPopup(Clone)/Background/";
+
+	static GameObject Find(string name) { return GameObject.Find(name); }
+	static string Sprite(string path) { return Find(path).GetComponent<UISprite>().spriteName; }
+	static MainUIManager Ui() { return Find("MainUIManager").GetComponent<MainUIManager>(); }
+
+	[Fact]
+	public void SettingsSwitchLockPushAndMusicOpenHostLinksAndKeepTheirStateAfterARestart()
+	{
+		using (AppRun app = new AppRun())
+		{
+			app.ToMain();
+			app.Until(() => UnityPrefs.GetString("push_token") != string.Empty);
+			string token = UnityPrefs.GetString("push_token");
+			app.Do("SettingButton OnClick", "wait 0.4");
+			Assert.Equal(Vector3.one, Find("SettingPopup(Clone)/Background").transform.localScale);
+			Assert.Contains("deviceId [label \"" + AppAgent.DeviceId + "\"]", app.Screen("SettingPopup(Clone)"));
+
+			app.Do(Set + "kidslockOn OnClick", Set + "pushOff OnClick", Set + "bgmOff OnClick",
+				Set + "SendEmail OnClick", Set + "Restore OnClick", Set + "Review OnClick");
+			app.Until(() => app.Output.Contains("/v1/push/unregister/"));
+			Assert.Equal("set_on_s set_off_s set_off_s", Sprite(Set + "kidslockOn") + " " + Sprite(Set + "pushOff") + " " + Sprite(Set + "bgmOff"));
+			Assert.False(Find("MainManager").GetComponent<AudioSource>().isPlaying);
+			Assert.Contains("[host] sendEmail", app.Output);
+			Assert.Equal(2, app.Output.Split("[host] restore(").Length - 1);
+			Assert.Contains("[host] goMarketLink(\"" + AppData.Instance.appDetail.GetLinkInfos() + "\")", app.Output);
+
+			app.Do(Set + "Close OnClick", "wait 0.15");
+			Assert.True(Find("SettingPopup(Clone)/Background").transform.localScale.x < 1f);
+			app.Until(() => Find("SettingPopup(Clone)") == null, 1);
+
+			app.Start();
+			app.ToMain();
+			int mark = app.Output.Length;
+			app.Until(() => Find("DcEventPopup(Clone)") != null);
+			app.Do("DcEventPopup(Clone)/Sprites/PackagePurchase OnClick", "SettingButton OnClick", "wait 0.1");
+			string after = app.Output.Substring(mark);
+			Assert.Contains("구매잠금 상태입니다", after);
+			Assert.DoesNotContain("[host] purchase(", after);
+			Assert.DoesNotContain("registerGCM", after);
+			Assert.DoesNotContain("play bgm", after);
+			Assert.Equal("set_on_s set_off_s set_off_s", Sprite(Set + "kidslockOn") + " " + Sprite(Set + "pushOff") + " " + Sprite(Set + "bgmOff"));
+
+			app.Do(Set + "pushOn OnClick", Set + "bgmOn OnClick");
+			app.Until(() => app.Output.Substring(mark).Contains("/v1/push/register/"));
+			Assert.Contains("/" + token, app.Output.Substring(mark));
+			Assert.True(Find("MainManager").GetComponent<AudioSource>().isPlaying);
+			Assert.Equal(token, UnityPrefs.GetString("push_token"));
+		}
+	}
+
+	[Fact]
+	public void KidsLockCountsWhileTheAskedBallIsHeldAndCallsTheListenerAfterThreeSeconds()
+	{
+		using (AppRun app = new AppRun(data => StartupTests.Edit(data, "abtest.json", "\"start\"", "\"main\"")))
+		{
+			app.ToMain();
+			Find("MainManager").GetComponent<MainManager>().OpenKidslockPopup(Ui());
+			app.Do("wait 0.05");
+			string asked = Sprite("KidsLockPopup(Clone)/Question").Substring(2);
+			string ball = "KidsLockPopup(Clone)/" + char.ToUpper(asked[0]) + asked.Substring(1);
+			string other = ball.EndsWith("Red") ? "KidsLockPopup(Clone)/Blue" : "KidsLockPopup(Clone)/Red";
+			GameObject count = Find("KidsLockPopup(Clone)").GetComponent<KidslockManager>().lockCount.gameObject;
+
+			app.Do(other + " OnPress true", "wait 1.2");
+			Assert.False(count.activeSelf);
+			app.Do(other + " OnPress false", ball + " OnPress true", "wait 1.2");
+			Assert.Equal("lock_count_2", count.GetComponent<UISprite>().spriteName);
+			app.Do(ball + " OnPress false");
+			Assert.False(count.activeSelf);
+
+			app.Do(ball + " OnPress true");
+			app.Until(() => count.activeSelf && count.GetComponent<UISprite>().spriteName == "lock_count_3", 5);
+			Assert.Null(Find("SettingPopup(Clone)"));
+			app.Until(() => Find("SettingPopup(Clone)") != null, 2);
+			Assert.Null(Find("KidsLockPopup(Clone)"));
+		}
+	}
+
+	[Fact]
+	public void ReviewAlternatesWithTheDualPopupAndTheBackKeyOffersItOnceUntilOk()
+	{
+		using (AppRun app = new AppRun(data => StartupTests.Edit(data, "abtest.json", "\"start\"", "\"main\"")))
+		{
+			app.ToMain();
+			app.Do("MainManager OpenReviewPopup", "MainManager OpenReviewPopup", "MainManager OpenReviewPopup");
+			PopupManager popups = Find("PopupManager").GetComponent<PopupManager>();
+			Assert.Equal(new[] { "DualEventPopup(Clone)", "ReviewInfoPopup(Clone)", "DualEventPopup(Clone)" }, popups.popupList.Select(p => p.name));
+
+			// A bought full package: no DC event, so the back key offers the review at home.
+			UnityPrefs.SetInt("purchase_package_15", 1);
+			app.Start();
+			app.ToMain();
+			app.Do("key Escape");
+			Assert.NotNull(Find("ReviewInfoPopup(Clone)"));
+			app.Do("ReviewInfoPopup(Clone)/ClickOK OnClick", "wait 0.2");
+			Assert.Null(Find("ReviewInfoPopup(Clone)"));
+			Assert.Contains("[host] goMarketLink(\"" + AppData.Instance.appDetail.GetLinkInfos() + "\")", app.Output);
+			Assert.Equal(1, UnityPrefs.GetInt("show_review_info", 0));
+			app.Do("MainManager OpenReviewPopup", "key Escape");
+			Assert.Null(Find("ReviewInfoPopup(Clone)"));
+			Assert.True(EngineHost.Quitting);
+		}
+	}
+
+	[Fact]
+	public void BackKeyClosesWordPopupThenTopPopupThenPageThenOffersTheEventOnceThenTheHostEscapes()
+	{
+		using (AppRun app = new AppRun())
+		{
+			app.ToMain();
+			MainUIManager ui = Ui();
+			app.Until(() => Find("DcEventPopup(Clone)") != null);
+			app.Do("key Escape");
+			Assert.NotNull(Find("SpecialPurchasePopup(Clone)"));
+			Assert.NotNull(Find("DcEventPopup(Clone)"));
+			app.Do("SpecialPurchasePopup(Clone)/ClickOK OnClick", "Consonant OnClick");
+			app.Until(() => ui.IsRunnable());
+			app.Do("WordButton OnClick");
+			app.Until(() => Find("WordPopup(Clone)") != null);
+
+			app.Do("wait 0.2", "key Escape", "wait 0.2");
+			Assert.Null(Find("WordPopup(Clone)"));
+			Assert.True(ui.IsSubPage());
+			app.Do("key Escape", "wait 0.6");
+			Assert.False(ui.IsSubPage());
+			app.Do("key Escape", "wait 0.2");
+			Assert.NotNull(Find("DcEventPopup(Clone)"));
+			app.Do("key Escape", "wait 0.2", "SpecialPurchasePopup(Clone)/ClickOK OnClick");
+			Assert.False(EngineHost.Quitting);
+			app.Do("key Escape");
+			Assert.Contains("[host] escapeKeyDown", app.Output);
+			Assert.True(EngineHost.Quitting);
+			Assert.Null(Find("DcEventPopup(Clone)"));
+			Assert.DoesNotContain("ReviewInfoPopup", app.Screen());
+		}
+	}
+
+	[Fact]
+	public void TvButtonCallsTheHost()
+	{
+		using (AppRun app = new AppRun())
+		{
+			app.ToMain();
+			app.Do("PororoTV OnClick");
+			Assert.Contains("[host] openPororoTV", app.Output);
+		}
+	}
+}
