@@ -123,7 +123,8 @@ public class Word
 	
 	public void Remove()
 	{
-		Util.DeleteFile(UnityPrefs.GetString(GetPrefKey(), string.Empty));
+		// The pref holds "path,name" (Save); the file is the part before the comma.
+		Util.DeleteFile(UnityPrefs.GetString(GetPrefKey(), string.Empty).Split(',')[0]);
 		UnityPrefs.SetString(GetPrefKey(), string.Empty);
 	}
 	

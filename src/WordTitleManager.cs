@@ -40,10 +40,11 @@ public class WordTitleManager : MonoBehaviour
 	{
 		yield return null;
 		SetWordTitle(0);
+		SetWordCard(0);
 	}
 
 	/// <summary>
-	/// Centres the title idx and shows its word.
+	/// Centres the title idx; a tap on the centred title (WordTitleItem.SetWord) shows its word.
 	/// </summary>
 	public void SetWordTitle(int idx)
 	{
@@ -58,8 +59,6 @@ public class WordTitleManager : MonoBehaviour
 
 		wordManager.leftArrow.SetActive(idx > 0);
 		wordManager.rightArrow.SetActive(idx < wordMode.maxWordCount - 1);
-
-		SetWordCard(idx);
 	}
 
 	/// <summary>
