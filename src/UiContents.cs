@@ -264,6 +264,7 @@ public class UiContents : MonoBehaviour, IZipperForMono
         icon.ShowSprite();
 
         Util.SetActive(progressBar, false);
+        Util.SetActive(downloadStatusInfo, false);
         progressBar.value = 0;
         RefreshStatus();
     }
@@ -289,6 +290,7 @@ public class UiContents : MonoBehaviour, IZipperForMono
         downloading = false;
         icon.ShowSprite();
         Util.DeleteFolder(contentsInfo.GetContentsPath());
+        RefreshStatus();
     }
 
     private void OpenPurchasePopup()

@@ -521,7 +521,7 @@ public class WebAsync {
 						downInfo.Progress.value = status;
 
 					if(downInfo.StatusInfo != null)
-						downInfo.StatusInfo.text = status + " %";				
+						downInfo.StatusInfo.text = (int)(status * 100) + " %";				
 				}catch(Exception e){
 					Util.LogError(e.StackTrace);	
 				}
