@@ -68,10 +68,14 @@ public sealed class AppRun : IDisposable
 		if (boot) EngineHost.Boot();
 	}
 
-	/// <summary>Player commands, one a line, as typed.</summary>
+	/// <summary>Player commands, one a line, as typed: a frame runs after each, as in the player.</summary>
 	public void Do(params string[] lines)
 	{
-		foreach (string line in lines) PlayerCommands.Run(line, Console.Out);
+		foreach (string line in lines)
+		{
+			PlayerCommands.Run(line, Console.Out);
+			EngineHost.Frame();
+		}
 	}
 
 	/// <summary>Runs frames until the condition holds; fails after the time-out.</summary>

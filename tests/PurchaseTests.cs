@@ -16,25 +16,25 @@ public class PurchaseTests
 		{
 			app.ToMain();
 			Settings(app, "kidslockOn");
-			Tap(app, "Consonant OnClick");
+			app.Do("Consonant OnClick");
 			app.Until(() => GameObject.Find("MainUIManager").GetComponent<MainUIManager>().IsRunnable());
-			Tap(app, "03Contents(Clone) OnClick");
+			app.Do("03Contents(Clone) OnClick");
 			Assert.Matches("packagePrice \\[label \"3,300원\".*\n.*\"12,100원\".*\n.*\"7,700원\".*\n.*\"36\"", app.Screen(Popups));
-			Tap(app, "PackagePurchasePopup(Clone)/PackagePurchase OnClick");
+			app.Do("PackagePurchasePopup(Clone)/PackagePurchase OnClick");
 			Assert.Contains("[host] notice: 구매잠금 상태입니다.", app.Output);
 			Assert.DoesNotContain("[host] purchase(", app.Output);
 
 			Settings(app, "kidslockOff");
-			Tap(app, "MainUIManager OpenFullPacakgePurchasePopup", "FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
+			app.Do("MainUIManager OpenFullPacakgePurchasePopup", "FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
 			Assert.Contains("[host] store: the purchase of letters_full_v2 was not paid", app.Output);
 
 			HostActivity.SetStorePaysForTest(true);
 			StartupTests.Edit(app.DataDir, "catalog.json", "\"storeIapId\": \"letters_consonant\"", "\"storeIapId\": \"a\"");
-			Tap(app, "03Contents(Clone) OnClick", "PackagePurchasePopup(Clone)/PackagePurchase OnClick");
+			app.Do("03Contents(Clone) OnClick", "PackagePurchasePopup(Clone)/PackagePurchase OnClick");
 			app.Until(() => app.Output.Contains("result : {\"status\":1}"));
 			Assert.Contains("main_bi_lock", app.Screen("03Contents(Clone)"));
 
-			Tap(app, "MainUIManager OpenFullPacakgePurchasePopup", "FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
+			app.Do("MainUIManager OpenFullPacakgePurchasePopup", "FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
 			app.Until(() => app.Output.Contains("result : {\"status\":0}"));
 			Assert.True(AppData.Instance.FullPackageV2Purchased);
 			Assert.Contains("main_bi_down", app.Screen("03Contents(Clone)"));
@@ -56,8 +56,8 @@ public class PurchaseTests
 			HostActivity.SetStorePaysForTest(true);
 			StartupTests.Edit(app.DataDir, "catalog.json", FullV2, Unknown);
 			app.Until(() => GameObject.Find("DcEventPopup(Clone)") != null);
-			Tap(app);
-			Tap(app, "DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
+			EngineHost.Frame();
+			app.Do("DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
 			app.Until(() => app.Output.Contains("result : {\"status\":1}"));
 			Assert.False(AppData.Instance.FullPackageV2Purchased);
 			Settings(app, "Restore");
@@ -78,23 +78,23 @@ public class PurchaseTests
 		using (AppRun app = new AppRun())
 		{
 			app.Until(() => GameObject.Find("DcEventPopup(Clone)") != null);
-			Tap(app);
+			EngineHost.Frame();
 			Assert.Matches("event_dc_full_v2.png(.*\n)+.*\"12,100원\".*\n.*\"6,600원\".*\n.*\"45\"", app.Screen(Popups));
-			Tap(app, "DcEventPopup(Clone)/Sprites/Close OnClick");
+			app.Do("DcEventPopup(Clone)/Sprites/Close OnClick");
 			Assert.Contains("SpecialPurchasePopup(Clone)", app.Screen(Popups));
-			Tap(app, "SpecialPurchasePopup(Clone)/ClickOK OnClick");
+			app.Do("SpecialPurchasePopup(Clone)/ClickOK OnClick");
 			Assert.Equal("ParentPopup\n", app.Screen(Popups));
 
-			Tap(app, "PopupManager OpenThirdDCEventPopup", "ThirdDcEventPopup(Clone)/Close OnClick");
+			app.Do("PopupManager OpenThirdDCEventPopup", "ThirdDcEventPopup(Clone)/Close OnClick");
 			Assert.Matches("\"5,500원\".*\n.*\"3,300원\"(.*\n)+.*SpecialPurchasePopup", app.Screen(Popups));
-			Tap(app, "SpecialPurchasePopup(Clone)/ClickOK OnClick", "PopupManager OpenThirdDCEventPopup", "ThirdDcEventPopup(Clone)/PackagePurchase OnClick");
+			app.Do("SpecialPurchasePopup(Clone)/ClickOK OnClick", "PopupManager OpenThirdDCEventPopup", "ThirdDcEventPopup(Clone)/PackagePurchase OnClick");
 			Assert.Contains("[host] purchase(\"letters_subjectword_dc%4271%\")", app.Output);
 
 			// The first full package, bought from the single DC event's popup.
 			HostActivity.SetStorePaysForTest(true);
-			Tap(app, "PopupManager OpenDCEventPopup false", "DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
+			app.Do("PopupManager OpenDCEventPopup false", "DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
 			app.Until(() => AppData.Instance.FullPackagePurchased);
-			Tap(app, "MainManager OpenEventPopup");
+			app.Do("MainManager OpenEventPopup");
 			Assert.Matches("event_dc_subjectword.png(.*\n)+.*\"5,500원\".*\n.*\"3,300원\".*\n.*\"40\"", app.Screen(Popups));
 		}
 	}
@@ -106,23 +106,23 @@ public class PurchaseTests
 		{
 			app.Until(() => GameObject.Find("DualEventPopup(Clone)") != null);
 			Assert.Matches("dual_top_dc.png(.*\n)+.*\"12,100원\".*\n.*\"6,600원\".*\n.*\"45%\"(.*\n)+.*dual_bottom_app.png", app.Screen(Popups));
-			Tap(app, "DualEventPopup(Clone)/Sprites/Close OnClick", "SpecialPurchasePopup(Clone)/ClickOK OnClick");
+			app.Do("DualEventPopup(Clone)/Sprites/Close OnClick", "SpecialPurchasePopup(Clone)/ClickOK OnClick");
 			Assert.Equal("ParentPopup\n", app.Screen(Popups));
-			Tap(app, "MainManager OpenEventPopup", "DualEventPopup(Clone)/Sprites/ClickTopOk OnClick");
+			app.Do("MainManager OpenEventPopup", "DualEventPopup(Clone)/Sprites/ClickTopOk OnClick");
 			Assert.Contains("[host] purchase(\"letters_full_v2_dc%4272%\")", app.Output);
 
 			// CONTENTS (the review popup's turn) and CLOSE close at once.
-			Tap(app, "MainManager OpenReviewPopup", "DualEventPopup(Clone)/Sprites/ClickBottomOk OnClick");
+			app.Do("MainManager OpenReviewPopup", "DualEventPopup(Clone)/Sprites/ClickBottomOk OnClick");
 			Assert.Contains("[host] openApp(\"com.example.words%market://details?id=com.example.words\")", app.Output);
-			Tap(app, "MainManager OpenReviewPopup", "MainManager OpenReviewPopup", "DualEventPopup(Clone)/Sprites/Close OnClick");
+			app.Do("MainManager OpenReviewPopup", "MainManager OpenReviewPopup", "DualEventPopup(Clone)/Sprites/Close OnClick");
 			Assert.DoesNotContain("DualEventPopup", app.Screen(Popups));
 			PopupManager popups = GameObject.Find("PopupManager").GetComponent<PopupManager>();
 			popups.OpenDualEventPopup(DualEventPopup.DUAL_EVENT_CLOSE);
-			Tap(app, "DualEventPopup(Clone)/Sprites/Close OnClick");
+			app.Do("DualEventPopup(Clone)/Sprites/Close OnClick");
 			Assert.DoesNotContain("DualEventPopup", app.Screen(Popups));
 			popups.OpenDualEventPopup(DualEventPopup.DUAL_EVENT_CLOSE);
 			Assert.Contains("Side [sprite pop_side]", app.Screen(Popups));
-			Tap(app, "DualEventPopup(Clone)/SideBar/QuitApp OnClick");
+			app.Do("DualEventPopup(Clone)/SideBar/QuitApp OnClick");
 			Assert.True(EngineHost.Quitting);
 		}
 	}
@@ -139,37 +139,26 @@ public class PurchaseTests
 		}))
 		{
 			app.Until(() => GameObject.Find("DcEventPopup(Clone)") != null);
-			Tap(app);
+			EngineHost.Frame();
 			Assert.Matches("event_dc_full.png(.*\n)+.*\"6,600원\".*\n.*\"3,900원\".*\n.*\"41\"", app.Screen(Popups));
-			Tap(app, "DcEventPopup(Clone)/Sprites/Close OnClick");
+			app.Do("DcEventPopup(Clone)/Sprites/Close OnClick");
 			Assert.Equal("ParentPopup\n", app.Screen(Popups));
 
 			// Once the first full package is bought no DC event is open.
 			HostActivity.SetStorePaysForTest(true);
-			Tap(app, "PopupManager OpenDCEventPopup false", "DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
+			app.Do("PopupManager OpenDCEventPopup false", "DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
 			app.Until(() => AppData.Instance.FullPackagePurchased);
-			Tap(app, "MainManager OpenEventPopup", "EventPopup(Clone)/Sprites/ClickOk OnClick");
+			app.Do("MainManager OpenEventPopup", "EventPopup(Clone)/Sprites/ClickOk OnClick");
 			Assert.Contains("OpenURL: http://www.example.com/app", app.Output);
-			Tap(app, "MainManager OpenEventPopup", "MainManager OpenEventPopup", "MainManager OpenEventPopup");
+			app.Do("MainManager OpenEventPopup", "MainManager OpenEventPopup", "MainManager OpenEventPopup");
 			Assert.Equal("ParentPopup\n", app.Screen(Popups));
-			Tap(app, "MainManager OpenEventPopup");
+			app.Do("MainManager OpenEventPopup");
 			Assert.Contains("EventPopup(Clone)", app.Screen(Popups));
 		}
 	}
 
-	/// <summary>Player commands, each followed by a frame as the player runs one.</summary>
-	static void Tap(AppRun app, params string[] lines)
-	{
-		foreach (string line in lines)
-		{
-			app.Do(line);
-			EngineHost.Frame();
-		}
-		EngineHost.Frame();
-	}
-
 	static void Settings(AppRun app, string button)
 	{
-		Tap(app, "SettingButton OnClick", "SettingPopup(Clone)/Background/" + button + " OnClick", "SettingPopup(Clone)/Background/Close OnClick", "wait 0.4");
+		app.Do("SettingButton OnClick", "SettingPopup(Clone)/Background/" + button + " OnClick", "SettingPopup(Clone)/Background/Close OnClick", "wait 0.4");
 	}
 }
