@@ -10,7 +10,8 @@ public class StartupTests
 	{
 		using (AppRun app = new AppRun())
 		{
-			app.Until(() => GameObject.Find("Intro") != null || Application.loadedLevelName == "Main");
+			IntroManager intro = (IntroManager)Object.FindObjectOfType(typeof(IntroManager));
+			app.Until(() => intro.progress.value == 1f);
 			app.ToMain();
 			Assert.True(File.Exists(AppAgent.ContentsFolder + "subjectword/01/4b.png"));
 			Assert.True(File.Exists(AppAgent.CacheFolder + "banner_consonant.png"));
