@@ -36,6 +36,11 @@ public static class Show
 	{
 		if (!t.gameObject.activeSelf) return;
 		sb.Append(' ', depth * 2).Append(t.gameObject.name);
+		// Where it stands, when moved, turned or scaled, so an animation shows over a few frames.
+		Vector3 p = t.localPosition, s = t.localScale;
+		if (p != Vector3.zero) sb.Append(string.Format(CultureInfo.InvariantCulture, " at ({0:0.#},{1:0.#})", p.x, p.y));
+		if (t.localEulerAngles.z != 0f) sb.Append(string.Format(CultureInfo.InvariantCulture, " turned {0:0.#}", t.localEulerAngles.z));
+		if (s != Vector3.one) sb.Append(string.Format(CultureInfo.InvariantCulture, " scaled ({0:0.##},{1:0.##})", s.x, s.y));
 		foreach (UIWidget w in t.GetComponents<UIWidget>())
 		{
 			if (!w.enabled) continue;
