@@ -106,5 +106,6 @@ public sealed class AppRun : IDisposable
 		HostActivity.SetStorePaysForTest(false);
 		Server.Stop();
 		Console.SetOut(console);
+		Directory.Delete(Path.GetDirectoryName(AppDir), true);
 	}
 }
