@@ -27,6 +27,33 @@ static class Build
 		return sprite;
 	}
 
+	/// <summary>A new child slider with its background and the foreground sprite (DownloadInfo colours it).</summary>
+	public static UISlider Slider(Transform parent, string name, string spriteName)
+	{
+		UISlider slider = Child<UISlider>(parent, name);
+		Sprite(slider.transform, "Background", spriteName + "_bg");
+		slider.foreground = Sprite(slider.transform, "Foreground", spriteName).transform;
+		return slider;
+	}
+
+	/// <summary>The plain material of the atlases, the font and the camera view.</summary>
+	public static Material Material()
+	{
+		return new Material(Shader.Find("Unlit/Transparent Colored"));
+	}
+
+	/// <summary>Registers atlas prefabs: each a UIAtlas with its material (the scripts set its texture).</summary>
+	public static void Atlases(params string[] paths)
+	{
+		foreach (string path in paths)
+			EngineHost.RegisterPrefab(path, () =>
+			{
+				GameObject go = Obj(path.Substring(path.LastIndexOf('/') + 1));
+				go.AddComponent<UIAtlas>().spriteMaterial = Material();
+				return go;
+			});
+	}
+
 	/// <summary>A new child label with its text.</summary>
 	public static UILabel Label(Transform parent, string name, string text = "")
 	{

@@ -28,7 +28,7 @@ public static class IntroLevel
 		changer.texture = friends;
 		changer.spriteList = new List<string> { "Image/Intro/intro_friends_01", "Image/Intro/intro_friends_02" };
 
-		UISlider progress = Slider(m, "Progress", "intro_bar");
+		UISlider progress = Build.Slider(m, "Progress", "intro_bar");
 		progress.transform.localPosition = new Vector3(-380, -255, 0);
 
 		MoveNextMenu car = Car(m, "IntroCar");
@@ -44,15 +44,6 @@ public static class IntroLevel
 		intro.progress = progress;
 
 		Build.Obj("NativeManager").AddComponent<NativeManager>().introManager = intro;
-	}
-
-	/// <summary>A slider with its foreground sprite (DownloadInfo colours the foreground).</summary>
-	public static UISlider Slider(Transform parent, string name, string spriteName)
-	{
-		UISlider slider = Build.Child<UISlider>(parent, name);
-		Build.Sprite(slider.transform, "Background", spriteName + "_bg");
-		slider.foreground = Build.Sprite(slider.transform, "Foreground", spriteName).transform;
-		return slider;
 	}
 
 	/// <summary>The car MoveNextMenu drives: body, driver, three riders and two turning wheels.</summary>

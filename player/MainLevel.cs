@@ -32,21 +32,9 @@ public static class MainLevel
 
 	public static void RegisterPrefabs()
 	{
-		foreach (string name in new[] { "Image/Atlas/Main", "Image/Atlas/MainV2",
-			"ContentsAtlas/ContentsConsonant", "ContentsAtlas/ContentsConsists", "ContentsAtlas/ContentsSubjectWord" })
-		{
-			string path = name;
-			EngineHost.RegisterPrefab(path, () => Atlas(path.Substring(path.LastIndexOf('/') + 1)));
-		}
+		Build.Atlases("Image/Atlas/Main", "Image/Atlas/MainV2",
+			"ContentsAtlas/ContentsConsonant", "ContentsAtlas/ContentsConsists", "ContentsAtlas/ContentsSubjectWord");
 		EngineHost.RegisterPrefab(TilePrefab, Tile);
-	}
-
-	/// <summary>An atlas object: a UIAtlas with its material (the scripts set its texture).</summary>
-	static GameObject Atlas(string name)
-	{
-		GameObject go = Build.Obj(name);
-		go.AddComponent<UIAtlas>().spriteMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
-		return go;
 	}
 
 	/// <summary>The lesson tile ContentsGroupManager adds for each lesson; a tap runs UiContents.Execute.</summary>
@@ -87,7 +75,7 @@ public static class MainLevel
 		tile.icon.deleteMark = Build.Sprite(iconSprite.transform, "DeleteMark", "main_bi_delete");
 		tile.icon.deleteMark.enabled = false;
 
-		tile.progressBar = IntroLevel.Slider(g, "Progress", "main_bi_bar");
+		tile.progressBar = Build.Slider(g, "Progress", "main_bi_bar");
 		tile.progressBar.transform.localPosition = new Vector3(0, -110, 0);
 		tile.progressBar.gameObject.SetActive(false);
 		tile.downloadStatusInfo = Build.Label(g, "StatusInfo", "0 %");

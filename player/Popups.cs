@@ -27,17 +27,11 @@ public static partial class Popups
 		Reg("WordPopup", () => WordPopup(false));
 		Reg("MyWordPopup", () => WordPopup(true));
 
-		foreach (string path in new[] { "Image/Atlas/WordCommon", "Image/Atlas/WordFairy1", DualAtlas })
-			EngineHost.RegisterPrefab(path, () =>
-			{
-				GameObject go = Build.Obj(path.Substring(path.LastIndexOf('/') + 1));
-				go.AddComponent<UIAtlas>().spriteMaterial = NewMaterial();
-				return go;
-			});
+		Build.Atlases("Image/Atlas/WordCommon", "Image/Atlas/WordFairy1", DualAtlas);
 		EngineHost.RegisterPrefab(FontPrefab, () =>
 		{
 			GameObject go = Build.Obj("NanumFont");
-			go.AddComponent<UIFont>().material = NewMaterial();
+			go.AddComponent<UIFont>().material = Build.Material();
 			return go;
 		});
 		EngineHost.RegisterPrefab(TitleItemPrefab, TitleItem);
@@ -46,11 +40,6 @@ public static partial class Popups
 	static void Reg(string name, System.Func<GameObject> build)
 	{
 		EngineHost.RegisterPrefab("Popup/" + name, build);
-	}
-
-	static Material NewMaterial()
-	{
-		return new Material(Shader.Find("Unlit/Transparent Colored"));
 	}
 
 	/// <summary>An asset component another prefab points at (an atlas, the font): the registered template.</summary>
@@ -188,7 +177,7 @@ public static partial class Popups
 	static GameObject WordCardDownload()
 	{
 		WordCardDownloadPopup popup = Popup<WordCardDownloadPopup>("WordCardDownloadPopup");
-		popup.progress = IntroLevel.Slider(popup.transform, "Progress", "word_down_bar");
+		popup.progress = Build.Slider(popup.transform, "Progress", "word_down_bar");
 		popup.progress.foreground.GetComponent<UISprite>().atlas = AtlasManager.Instance.GetMainAtlas();
 		popup.text = Text(popup.transform, "text", "낱말카드를 내려받고 있어요");
 		popup.text.transform.localPosition = new Vector3(0, 60, 0);

@@ -138,7 +138,7 @@ public static partial class Popups
 		CamManager cam = go.AddComponent<CamManager>();
 		Transform t = go.transform;
 		cam.cameraView = Build.Child<UITexture>(t, "CameraView");
-		cam.cameraView.material = NewMaterial();
+		cam.cameraView.material = Build.Material();
 		cam.cameraView.gameObject.AddComponent<BoxCollider>();
 		cam.cameraView.gameObject.AddComponent<ModeChanger>().camManager = cam;
 		cam.viewCover = Build.Child<UITexture>(t, "ViewCover").gameObject;

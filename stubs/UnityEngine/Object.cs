@@ -203,8 +203,8 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
-        /// <summary>Calls the method (private too) on every behaviour of this active object: the
-        /// overload whose parameter fits the value, else the one without parameters.</summary>
+        /// <summary>Calls the method (private too) on every behaviour of this active object, chosen
+        /// as Messages.Find says.</summary>
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             if (!activeInHierarchy) return;
