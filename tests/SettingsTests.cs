@@ -40,6 +40,7 @@ public class SettingsTests
 			app.ToMain();
 			int mark = app.Output.Length;
 			app.Until(() => Find("DcEventPopup(Clone)") != null);
+			EngineHost.Frame();
 			app.Do("DcEventPopup(Clone)/Sprites/PackagePurchase OnClick", "SettingButton OnClick", "wait 0.1");
 			string after = app.Output.Substring(mark);
 			Assert.Contains("구매잠금 상태입니다", after);
