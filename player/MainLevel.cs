@@ -177,7 +177,7 @@ public static class MainLevel
 		Button(buttons, "HomeButton", "main_home", uiObject, "GoToHome");
 		Button(buttons, "WordButton", "main_word", groupObject, "OpenWordPopup");
 		Button(buttons, "MyWordButton", "main_myword", groupObject, "OpenMyWordPopup");
-		CameraButton(buttons);
+		CameraButton(buttons, groupObject);
 
 		// The three characters that jump in on the contents page.
 		Transform cast = Build.Obj("Characters", page.transform).transform;
@@ -194,6 +194,9 @@ public static class MainLevel
 		viewport.AddComponent<Camera>();
 		UIViewport view = viewport.AddComponent<UIViewport>();
 		view.sourceCamera = uiCamera;
+		// The stand-in's UIRoot does not scale, so the cameras see 360 units above the centre.
+		uiCamera.orthographicSize = 360;
+		view.fullSize = 360;
 		view.topLeft = Build.Obj("TopLeft", page.transform).transform;
 		view.topLeft.localPosition = new Vector3(-640, 360, 0);
 		view.bottomRight = Build.Obj("BottomRight", page.transform).transform;
@@ -264,14 +267,16 @@ public static class MainLevel
 		return go;
 	}
 
-	/// <summary>The camera button beside the word buttons, with its blinking lens.</summary>
-	static void CameraButton(Transform parent)
+	/// <summary>The camera button beside the word buttons, with its blinking lens; a tap opens the
+	/// my-word-card popup, as MyWordButton does.</summary>
+	static void CameraButton(Transform parent, GameObject target)
 	{
 		GameObject go = Build.Child<UITexture>(parent, "CameraButton").gameObject;
-		go.AddComponent<BoxCollider>();
+		TapRelay.On(go, target, "OpenMyWordPopup");
 		CameraAnimator animator = go.AddComponent<CameraAnimator>();
 		animator.sprite = Build.Sprite(go.transform, "Lens", "ani_camera_01_242,225");
 		Build.Sprite(go.transform, "CameraOn", "ani_camera_01_242,225").gameObject.AddComponent<CameraOnAnimation>();
+		animator.SetActive(true);
 	}
 
 	/// <summary>The sky's moving decorations, one of each.</summary>
@@ -281,7 +286,7 @@ public static class MainLevel
 		Build.Sprite(sky, "Balloon", "main_balloon").gameObject.AddComponent<AniBalloon>();
 		Build.Sprite(sky, "Butterfly", "main_butterfly").gameObject.AddComponent<AniButterfly>();
 		Build.Sprite(sky, "Cloud", "main_cloud").gameObject.AddComponent<AniCloud>();
-		Build.Sprite(sky, "Swing", "main_swing").gameObject.AddComponent<AniDanglingly>();
+		Build.Sprite(sky, "Swing", "main_swing").gameObject.AddComponent<AniDanglingly>().fixDirectioin = false;
 		Build.Sprite(sky, "Logo", "main_logo").gameObject.AddComponent<AniPongPong>();
 	}
 }

@@ -1,8 +1,10 @@
 // The player: the short example that does the engine's part. It builds the two levels and the
 // prefabs the way the scene files would, boots level 0, runs the frame loop (~60 frames a second)
 // and takes commands from standard input, one a line:
-//   OBJECT METHOD [ARG]   a tap or a native callback: SendMessage on GameObject.Find(OBJECT);
-//                         ARG true/false is a bool, else a string (the rest of the line)
+//   OBJECT METHOD [ARG]   a user's input: SendMessage of OnClick, OnPress, OnMouseDown or OnInput on
+//                         GameObject.Find(OBJECT), unless its collider is off; ARG true/false is a
+//                         bool, else a string (the rest of the line); also NativeManager DialogYes,
+//                         the host dialog's answer
 //   key KEYCODE           a key press for one frame (key Escape)
 //   wait SECONDS          run frames for that long
 //   show [OBJECT]         print the active hierarchy (the screen)
@@ -56,6 +58,8 @@ public static class Program
 /// <summary>The commands of standard input, one line each.</summary>
 public static class PlayerCommands
 {
+	static readonly string[] UserInput = { "OnClick", "OnPress", "OnMouseDown", "OnInput" };
+
 	/// <summary>Runs one command line, writing what it prints to output (the console by default);
 	/// false when it asks to quit.</summary>
 	public static bool Run(string line, TextWriter output = null)
@@ -86,12 +90,20 @@ public static class PlayerCommands
 				output.WriteLine("? " + line);
 				return true;
 			}
+			if (Array.IndexOf(UserInput, parts[1]) < 0 && parts[0] + " " + parts[1] != "NativeManager DialogYes")
+			{
+				output.WriteLine("refused (not a user's input): " + line);
+				return true;
+			}
 			GameObject go = GameObject.Find(parts[0]);
 			if (go == null)
 			{
 				output.WriteLine("no object " + parts[0]);
 				return true;
 			}
+			// As NGUI's camera, a touch does not reach an object whose collider is off.
+			Collider collider = go.GetComponent<Collider>();
+			if (collider != null && !collider.enabled) return true;
 			if (parts.Length == 2) go.SendMessage(parts[1]);
 			else if (parts[2] == "true" || parts[2] == "false") go.SendMessage(parts[1], parts[2] == "true");
 			else go.SendMessage(parts[1], parts[2]);

@@ -94,8 +94,10 @@ public class ApiLoader : MonoBehaviour {
 			
 			apiLoader.AddMaxProgress(0.1f);
 			
-			// When the server's lastVer is newer, the chain stops here. ContinueApp resumes it.
-			if (AppAgent.Version.CompareTo(AppData.Instance.lastVer) < 0 ) {
+			// When the server's lastVer is newer, part by part as numbers, the chain stops here.
+			// ContinueApp resumes it.
+			System.Version lastVer;
+			if (System.Version.TryParse(AppData.Instance.lastVer, out lastVer) && new System.Version(AppAgent.Version) < lastVer) {
 				
 				NativeManager.Instance.apiLoader = this;
 				ExternalInterface.Instance.AppUpdate();

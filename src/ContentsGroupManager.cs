@@ -393,7 +393,10 @@ public class ContentsGroupManager : MonoBehaviour, KidsLockListener
 	
 	public void PurchaseCategory()
 	{
-		SuccessEvent();
+		if(ExternalInterface.Instance.ShowKidslock())
+			uiManager.OpenKidslockPopup(this);
+		else
+			SuccessEvent();
 	}
 
 	public void SuccessEvent()

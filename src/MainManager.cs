@@ -256,6 +256,9 @@ public class MainManager : MonoBehaviour , IApiLoader , KidsLockListener  {
 	}
 
 	public void GoToPororoTV () {
+		if(ExternalInterface.Instance.ShowKidslock())
+			OpenKidslockPopup(this);
+		else
 			SuccessEvent();
 	}
 

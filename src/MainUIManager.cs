@@ -232,8 +232,10 @@ public class MainUIManager : MonoBehaviour, KidsLockListener {
 	}
 	
 	void OpenSettingPopup () {
-		// Goes straight to SuccessEvent, so no kids lock popup comes first.
-		SuccessEvent();
+		if(ExternalInterface.Instance.ShowKidslock())
+			OpenKidslockPopup(this);
+		else
+			SuccessEvent();
 	}
 	
 	public void SuccessEvent () {

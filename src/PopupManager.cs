@@ -201,7 +201,10 @@ public class PopupManager : MonoBehaviour, KidsLockListener {
 	/// </summary>
 	public void Purchase(string inAppId) {
 		this.inAppId = inAppId;
-		SuccessEvent();
+		if(ExternalInterface.Instance.ShowKidslock())
+			OpenKidslockPopup(this);
+		else
+			SuccessEvent();
 	}
 	
 	/// <summary>

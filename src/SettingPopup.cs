@@ -128,11 +128,14 @@ public class SettingPopup : CommonPopup, KidsLockListener {
 	}
 	
 	void Review() {
-		SuccessEvent();
+		if(ExternalInterface.Instance.ShowKidslock())
+			manager.OpenKidslockPopup(this);
+		else
+			SuccessEvent();
 	}
 	
 	/// <summary>
-	/// This is the KidsLockListener callback. Review calls it directly, so no lock is checked here.
+	/// This is the KidsLockListener callback, called after the kids lock that Review opens.
 	/// </summary>
 	public void SuccessEvent() {
 		ExternalInterface.Instance.GoMarketLink(AppData.Instance.appDetail.GetLinkInfos());

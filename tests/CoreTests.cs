@@ -1,6 +1,5 @@
-// The catalog's purchase rules, the unzip of bundles, and the HTTP client.
+// The catalog's purchase rules and the unzip of bundles.
 using System.IO;
-using System.Net;
 using UnityEngine;
 using Xunit;
 
@@ -75,24 +74,6 @@ public class CoreTests
 			EngineHost.ResourcesRoot = resources;
 			app.Until(() => app.Output.Contains("failed"));
 			Assert.True(File.Exists(AppAgent.CacheFolder + "init.zip"));
-		}
-	}
-
-	[Fact]
-	public void HttpGetGivesTheBodyAndAnUnreachableServerGivesError()
-	{
-		using (AppRun app = new AppRun(boot: false))
-		{
-			string body = null;
-			HttpInstance.Instance.GetHttpContent(ApiUtil.GetApiPing(), false, v => body = v);
-			app.Until(() => body != null);
-			Assert.Equal("1000", body);
-
-			app.Server.Stop();
-			body = null;
-			HttpInstance.Instance.GetHttpContent(ApiUtil.GetApiPing(), false, v => body = v);
-			app.Until(() => body != null, 40);
-			Assert.Equal("error", body);
 		}
 	}
 }

@@ -78,6 +78,27 @@ public sealed class AppRun : IDisposable
 		}
 	}
 
+	/// <summary>An app method no tap reaches, sent to the object as the scripts would; then a frame.</summary>
+	public void Send(string obj, string method, object arg = null)
+	{
+		GameObject.Find(obj).SendMessage(method, arg);
+		EngineHost.Frame();
+	}
+
+	/// <summary>Passes the open kids lock as a user does: holds the asked ball for 3 s.</summary>
+	public void PassKidsLock()
+	{
+		Do("wait 0.05");
+		string ball = AskedBall();
+		Do(ball + " OnPress true", "wait 3.2", ball + " OnPress false");
+	}
+
+	public static string AskedBall()
+	{
+		string asked = GameObject.Find("KidsLockPopup(Clone)/Question").GetComponent<UISprite>().spriteName.Substring(2);
+		return "KidsLockPopup(Clone)/" + char.ToUpper(asked[0]) + asked.Substring(1);
+	}
+
 	/// <summary>Runs frames until the condition holds; fails after the time-out.</summary>
 	public void Until(Func<bool> condition, float seconds = 20f)
 	{

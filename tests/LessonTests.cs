@@ -50,6 +50,7 @@ public class LessonTests
 
 			HostActivity.SetStorePaysForTest(true);
 			app.Do("ContentsGroupManager/Banner OnClick");
+			app.PassKidsLock();
 			app.Until(() => Icon(1) == "main_bi_down");
 			Assert.Equal("banner_app.png", Banner());
 

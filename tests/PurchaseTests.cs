@@ -21,20 +21,26 @@ public class PurchaseTests
 			app.Do("03Contents(Clone) OnClick");
 			Assert.Matches("packagePrice \\[label \"3,300원\".*\n.*\"12,100원\".*\n.*\"7,700원\".*\n.*\"36\"", app.Screen(Popups));
 			app.Do("PackagePurchasePopup(Clone)/PackagePurchase OnClick");
+			app.PassKidsLock();
 			Assert.Contains("[host] notice: 구매잠금 상태입니다.", app.Output);
 			Assert.DoesNotContain("[host] purchase(", app.Output);
 
 			Settings(app, "kidslockOff");
-			app.Do("MainUIManager OpenFullPacakgePurchasePopup", "FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
+			app.Send("MainUIManager", "OpenFullPacakgePurchasePopup");
+			app.Do("FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
+			app.PassKidsLock();
 			Assert.Contains("[host] store: the purchase of letters_full_v2 was not paid", app.Output);
 
 			HostActivity.SetStorePaysForTest(true);
 			StartupTests.Edit(app.DataDir, "catalog.json", "\"storeIapId\": \"letters_consonant\"", "\"storeIapId\": \"a\"");
 			app.Do("03Contents(Clone) OnClick", "PackagePurchasePopup(Clone)/PackagePurchase OnClick");
+			app.PassKidsLock();
 			app.Until(() => app.Output.Contains("result : {\"status\":1}"));
 			Assert.Contains("main_bi_lock", app.Screen("03Contents(Clone)"));
 
-			app.Do("MainUIManager OpenFullPacakgePurchasePopup", "FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
+			app.Send("MainUIManager", "OpenFullPacakgePurchasePopup");
+			app.Do("FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
+			app.PassKidsLock();
 			app.Until(() => app.Output.Contains("result : {\"status\":0}"));
 			Assert.True(AppData.Instance.FullPackageV2Purchased);
 			Assert.Contains("main_bi_down", app.Screen("03Contents(Clone)"));
@@ -58,6 +64,7 @@ public class PurchaseTests
 			app.Until(() => GameObject.Find("DcEventPopup(Clone)") != null);
 			EngineHost.Frame();
 			app.Do("DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
+			app.PassKidsLock();
 			app.Until(() => app.Output.Contains("result : {\"status\":1}"));
 			Assert.False(AppData.Instance.FullPackageV2Purchased);
 			Settings(app, "Restore");
@@ -85,16 +92,22 @@ public class PurchaseTests
 			app.Do("SpecialPurchasePopup(Clone)/ClickOK OnClick");
 			Assert.Equal("ParentPopup\n", app.Screen(Popups));
 
-			app.Do("PopupManager OpenThirdDCEventPopup", "ThirdDcEventPopup(Clone)/Close OnClick");
+			app.Send("PopupManager", "OpenThirdDCEventPopup");
+			app.Do("ThirdDcEventPopup(Clone)/Close OnClick");
 			Assert.Matches("\"5,500원\".*\n.*\"3,300원\"(.*\n)+.*SpecialPurchasePopup", app.Screen(Popups));
-			app.Do("SpecialPurchasePopup(Clone)/ClickOK OnClick", "PopupManager OpenThirdDCEventPopup", "ThirdDcEventPopup(Clone)/PackagePurchase OnClick");
+			app.Do("SpecialPurchasePopup(Clone)/ClickOK OnClick");
+			app.Send("PopupManager", "OpenThirdDCEventPopup");
+			app.Do("ThirdDcEventPopup(Clone)/PackagePurchase OnClick");
+			app.PassKidsLock();
 			Assert.Contains("[host] purchase(\"letters_subjectword_dc%4271%\")", app.Output);
 
 			// The first full package, bought from the single DC event's popup.
 			HostActivity.SetStorePaysForTest(true);
-			app.Do("PopupManager OpenDCEventPopup false", "DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
+			app.Send("PopupManager", "OpenDCEventPopup", false);
+			app.Do("DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
+			app.PassKidsLock();
 			app.Until(() => AppData.Instance.FullPackagePurchased);
-			app.Do("MainManager OpenEventPopup");
+			app.Send("MainManager", "OpenEventPopup");
 			Assert.Matches("event_dc_subjectword.png(.*\n)+.*\"5,500원\".*\n.*\"3,300원\".*\n.*\"40\"", app.Screen(Popups));
 		}
 	}
@@ -108,13 +121,18 @@ public class PurchaseTests
 			Assert.Matches("dual_top_dc.png(.*\n)+.*\"12,100원\".*\n.*\"6,600원\".*\n.*\"45%\"(.*\n)+.*dual_bottom_app.png", app.Screen(Popups));
 			app.Do("DualEventPopup(Clone)/Sprites/Close OnClick", "SpecialPurchasePopup(Clone)/ClickOK OnClick");
 			Assert.Equal("ParentPopup\n", app.Screen(Popups));
-			app.Do("MainManager OpenEventPopup", "DualEventPopup(Clone)/Sprites/ClickTopOk OnClick");
+			app.Send("MainManager", "OpenEventPopup");
+			app.Do("DualEventPopup(Clone)/Sprites/ClickTopOk OnClick");
+			app.PassKidsLock();
 			Assert.Contains("[host] purchase(\"letters_full_v2_dc%4272%\")", app.Output);
 
 			// CONTENTS (the review popup's turn) and CLOSE close at once.
-			app.Do("MainManager OpenReviewPopup", "DualEventPopup(Clone)/Sprites/ClickBottomOk OnClick");
+			app.Send("MainManager", "OpenReviewPopup");
+			app.Do("DualEventPopup(Clone)/Sprites/ClickBottomOk OnClick");
 			Assert.Contains("[host] openApp(\"com.example.words%market://details?id=com.example.words\")", app.Output);
-			app.Do("MainManager OpenReviewPopup", "MainManager OpenReviewPopup", "DualEventPopup(Clone)/Sprites/Close OnClick");
+			app.Send("MainManager", "OpenReviewPopup");
+			app.Send("MainManager", "OpenReviewPopup");
+			app.Do("DualEventPopup(Clone)/Sprites/Close OnClick");
 			Assert.DoesNotContain("DualEventPopup", app.Screen(Popups));
 			PopupManager popups = GameObject.Find("PopupManager").GetComponent<PopupManager>();
 			popups.OpenDualEventPopup(DualEventPopup.DUAL_EVENT_CLOSE);
@@ -146,19 +164,24 @@ public class PurchaseTests
 
 			// Once the first full package is bought no DC event is open.
 			HostActivity.SetStorePaysForTest(true);
-			app.Do("PopupManager OpenDCEventPopup false", "DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
+			app.Send("PopupManager", "OpenDCEventPopup", false);
+			app.Do("DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
+			app.PassKidsLock();
 			app.Until(() => AppData.Instance.FullPackagePurchased);
-			app.Do("MainManager OpenEventPopup", "EventPopup(Clone)/Sprites/ClickOk OnClick");
+			app.Send("MainManager", "OpenEventPopup");
+			app.Do("EventPopup(Clone)/Sprites/ClickOk OnClick");
 			Assert.Contains("OpenURL: http://www.example.com/app", app.Output);
-			app.Do("MainManager OpenEventPopup", "MainManager OpenEventPopup", "MainManager OpenEventPopup");
+			for (int i = 0; i < 3; i++) app.Send("MainManager", "OpenEventPopup");
 			Assert.Equal("ParentPopup\n", app.Screen(Popups));
-			app.Do("MainManager OpenEventPopup");
+			app.Send("MainManager", "OpenEventPopup");
 			Assert.Contains("EventPopup(Clone)", app.Screen(Popups));
 		}
 	}
 
 	static void Settings(AppRun app, string button)
 	{
-		app.Do("SettingButton OnClick", "SettingPopup(Clone)/Background/" + button + " OnClick", "SettingPopup(Clone)/Background/Close OnClick", "wait 0.4");
+		app.Do("SettingButton OnClick");
+		app.PassKidsLock();
+		app.Do("SettingPopup(Clone)/Background/" + button + " OnClick", "SettingPopup(Clone)/Background/Close OnClick", "wait 0.4");
 	}
 }

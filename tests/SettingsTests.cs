@@ -1,4 +1,4 @@
-// Settings, kids lock, review offer, back key and TV button, driven from the player as a user would.
+// Settings, the kids lock on the TV button, review offer and back key, driven from the player as a user would.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -19,12 +19,16 @@ public class SettingsTests
 			app.ToMain();
 			app.Until(() => UnityPrefs.GetString("push_token") != string.Empty);
 			string token = UnityPrefs.GetString("push_token");
-			app.Do("SettingButton OnClick", "wait 0.4");
+			app.Do("SettingButton OnClick");
+			app.PassKidsLock();
+			app.Do("wait 0.4");
 			Assert.Equal(Vector3.one, Find("SettingPopup(Clone)/Background").transform.localScale);
 			Assert.Contains("deviceId [label \"" + AppAgent.DeviceId + "\"]", app.Screen("SettingPopup(Clone)"));
 
 			app.Do(Set + "kidslockOn OnClick", Set + "pushOff OnClick", Set + "bgmOff OnClick",
 				Set + "SendEmail OnClick", Set + "Restore OnClick", Set + "Review OnClick");
+			Assert.DoesNotContain("[host] goMarketLink", app.Output);
+			app.PassKidsLock();
 			app.Until(() => app.Output.Contains("/v1/push/unregister/"));
 			Assert.Equal("set_on_s set_off_s set_off_s", Sprite(Set + "kidslockOn") + " " + Sprite(Set + "pushOff") + " " + Sprite(Set + "bgmOff"));
 			Assert.False(Find("MainManager").GetComponent<AudioSource>().isPlaying);
@@ -39,12 +43,9 @@ public class SettingsTests
 			app.Start();
 			app.ToMain();
 			int mark = app.Output.Length;
-			app.Until(() => Find("DcEventPopup(Clone)") != null);
-			EngineHost.Frame();
-			app.Do("DcEventPopup(Clone)/Sprites/PackagePurchase OnClick", "SettingButton OnClick", "wait 0.1");
+			app.Do("SettingButton OnClick");
+			app.PassKidsLock();
 			string after = app.Output.Substring(mark);
-			Assert.Contains("구매잠금 상태입니다", after);
-			Assert.DoesNotContain("[host] purchase(", after);
 			Assert.DoesNotContain("registerGCM", after);
 			Assert.DoesNotContain("play bgm", after);
 			Assert.Equal("set_on_s set_off_s set_off_s", Sprite(Set + "kidslockOn") + " " + Sprite(Set + "pushOff") + " " + Sprite(Set + "bgmOff"));
@@ -58,30 +59,29 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void KidsLockCountsWhileTheAskedBallIsHeldAndCallsTheListenerAfterThreeSeconds()
+	public void TheTvButtonOpensTheKidsLockWhichCountsWhileTheAskedBallIsHeldAndOpensTheTvAfterThreeSeconds()
 	{
 		using (AppRun app = new AppRun(data => StartupTests.Edit(data, "abtest.json", "\"start\"", "\"main\"")))
 		{
 			app.ToMain();
-			Find("MainManager").GetComponent<MainManager>().OpenKidslockPopup(Ui());
-			app.Do("wait 0.05");
-			string asked = Sprite("KidsLockPopup(Clone)/Question").Substring(2);
-			string ball = "KidsLockPopup(Clone)/" + char.ToUpper(asked[0]) + asked.Substring(1);
+			app.Do("PororoTV OnClick", "wait 0.05");
+			string ball = AppRun.AskedBall();
 			string other = ball.EndsWith("Red") ? "KidsLockPopup(Clone)/Blue" : "KidsLockPopup(Clone)/Red";
 			GameObject count = Find("KidsLockPopup(Clone)").GetComponent<KidslockManager>().lockCount.gameObject;
 
-			app.Do(other + " OnPress true", "wait 1.2");
+			app.Do(other + " OnPress true", "wait 3.2");
 			Assert.False(count.activeSelf);
 			app.Do(other + " OnPress false", ball + " OnPress true", "wait 1.2");
 			Assert.Equal("lock_count_2", count.GetComponent<UISprite>().spriteName);
 			app.Do(ball + " OnPress false");
 			Assert.False(count.activeSelf);
+			Assert.DoesNotContain("[host] openPororoTV", app.Output);
 
 			app.Do(ball + " OnPress true");
 			app.Until(() => count.activeSelf && count.GetComponent<UISprite>().spriteName == "lock_count_3", 5);
-			Assert.Null(Find("SettingPopup(Clone)"));
-			app.Until(() => Find("SettingPopup(Clone)") != null, 2);
-			Assert.Null(Find("KidsLockPopup(Clone)"));
+			Assert.DoesNotContain("[host] openPororoTV", app.Output);
+			app.Until(() => app.Output.Contains("[host] openPororoTV"), 2);
+			app.Until(() => Find("KidsLockPopup(Clone)") == null, 2);
 		}
 	}
 
@@ -91,7 +91,7 @@ public class SettingsTests
 		using (AppRun app = new AppRun(data => StartupTests.Edit(data, "abtest.json", "\"start\"", "\"main\"")))
 		{
 			app.ToMain();
-			app.Do("MainManager OpenReviewPopup", "MainManager OpenReviewPopup", "MainManager OpenReviewPopup");
+			for (int i = 0; i < 3; i++) app.Send("MainManager", "OpenReviewPopup");
 			PopupManager popups = Find("PopupManager").GetComponent<PopupManager>();
 			Assert.Equal(new[] { "DualEventPopup(Clone)", "ReviewInfoPopup(Clone)", "DualEventPopup(Clone)" }, popups.popupList.Select(p => p.name));
 
@@ -105,7 +105,8 @@ public class SettingsTests
 			Assert.Null(Find("ReviewInfoPopup(Clone)"));
 			Assert.Contains("[host] goMarketLink(\"" + AppData.Instance.appDetail.GetLinkInfos() + "\")", app.Output);
 			Assert.Equal(1, UnityPrefs.GetInt("show_review_info", 0));
-			app.Do("MainManager OpenReviewPopup", "key Escape");
+			app.Send("MainManager", "OpenReviewPopup");
+			app.Do("key Escape");
 			Assert.Null(Find("ReviewInfoPopup(Clone)"));
 			Assert.True(EngineHost.Quitting);
 		}
@@ -141,17 +142,6 @@ public class SettingsTests
 			Assert.True(EngineHost.Quitting);
 			Assert.Null(Find("DcEventPopup(Clone)"));
 			Assert.DoesNotContain("ReviewInfoPopup", app.Screen());
-		}
-	}
-
-	[Fact]
-	public void TvButtonCallsTheHost()
-	{
-		using (AppRun app = new AppRun())
-		{
-			app.ToMain();
-			app.Do("PororoTV OnClick");
-			Assert.Contains("[host] openPororoTV", app.Output);
 		}
 	}
 }

@@ -42,14 +42,30 @@ public class StartupTests
 	}
 
 	[Fact]
-	public void ANewerServerVersionAsksTheHostToUpdateAndContinueAppGoesOn()
+	public void AServerVersionNewerByItsNumbersAsksTheHostToUpdateAndContinueAppGoesOn()
 	{
-		using (AppRun app = new AppRun(data => Edit(data, "version.json", "\"lastVer\": \"1.0.0\"", "\"lastVer\": \"1.0.1\"")))
+		using (AppRun app = new AppRun(data => Edit(data, "version.json", "\"lastVer\": \"1.0.0\"", "\"lastVer\": \"1.10.0\""), false))
 		{
-			app.Until(() => app.Output.Contains("[host] appUpdate"));
-			Assert.Contains(AppData.Instance.GetUpdateInfo(), app.Output);
-			app.ToMain();
-			Assert.DoesNotContain("abtest", app.Output);
+			try
+			{
+				EngineHost.AppVersion = "1.9.0";
+				EngineHost.Boot();
+				app.Until(() => app.Output.Contains("[host] appUpdate"));
+				Assert.Contains(AppData.Instance.GetUpdateInfo(), app.Output);
+				app.ToMain();
+				Assert.DoesNotContain("abtest", app.Output);
+
+				// The app is newer by a two-digit part: no prompt.
+				Edit(app.DataDir, "version.json", "\"1.10.0\"", "\"1.0.9\"");
+				EngineHost.AppVersion = "1.0.10";
+				app.Start();
+				app.ToMain();
+				Assert.Equal(1, Count(app.Output, "[host] appUpdate"));
+			}
+			finally
+			{
+				EngineHost.AppVersion = "1.0.0";
+			}
 		}
 	}
 
@@ -85,18 +101,20 @@ public class StartupTests
 	}
 
 	[Fact]
-	public void HttpClientPostsPutsDeletesAndChecksTheNetwork()
+	public void HttpClientGetsPostsPutsDeletesAndChecksTheNetwork()
 	{
 		using (AppRun app = new AppRun(boot: false))
 		{
 			AppAgent.Init("device", "G", "1.0.0", "ko");
-			string post = null, put = null, delete = null;
+			string get = null, post = null, put = null, delete = null;
 			bool? net = null;
+			HttpInstance.Instance.GetHttpContent(ApiUtil.GetApiPing(), false, v => get = v);
 			HttpInstance.Instance.GetPostHttpContent(ApiUtil.GetApiRegisterPush("token1"), string.Empty, false, false, v => post = v);
 			HttpInstance.Instance.GetPutHttpContent("v1/push/register/app/G/device/token2", "{}", false, false, v => put = v);
 			HttpInstance.Instance.GetDelContent("v1/push/unregister/app/device", false, v => delete = v);
 			HttpInstance.Instance.CheckNet(v => net = v);
-			app.Until(() => post != null && put != null && delete != null && net != null);
+			app.Until(() => get != null && post != null && put != null && delete != null && net != null);
+			Assert.Equal("1000", get);
 			Assert.Contains("\"token\":\"token1\"", post);
 			Assert.Contains("\"status\":0", put);
 			Assert.Contains("\"status\":0", delete);

@@ -30,6 +30,7 @@ public class WordCardTests
 
 			HostActivity.SetStorePaysForTest(true);
 			app.Do("PackagePurchasePopup(Clone)/PackagePurchase OnClick");
+			app.PassKidsLock();
 			app.Until(() => InstanceDB.Instance.GetPackage(11).Purchased);
 			app.Do("c_t_03/Title OnClick", "wait 0.1");
 			Assert.NotNull(Find("WordCardDownloadPopup(Clone)"));
