@@ -20,8 +20,6 @@ public class JSONObject
 	public bool b;           // a bool's value
 	string numberText;       // a number as written in the source
 
-	public JSONObject() { }
-
 	// Text that is not JSON gives a NULL object, as the library did.
 	public JSONObject(string text)
 	{
@@ -57,12 +55,6 @@ public class JSONObject
 			default: type = Type.NULL; break;
 		}
 	}
-
-	public int Count { get { return list == null ? -1 : list.Count; } }
-
-	public JSONObject this[int index] { get { return list != null && index < list.Count ? (JSONObject)list[index] : null; } }
-
-	public JSONObject this[string key] { get { return GetField(key); } }
 
 	public bool HasField(string key) { return keys != null && keys.Contains(key); }
 

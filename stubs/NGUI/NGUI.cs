@@ -22,7 +22,6 @@ public class UIWidget : MonoBehaviour
 
 	public Color color = Color.white;
 	public Pivot pivot = Pivot.Center;
-	public int depth;
 	public int width = 100;
 	public int height = 100;
 
@@ -129,29 +128,24 @@ public class UIGrid : MonoBehaviour
 
 // Plays a value from `from` (factor 0) to `to` (factor 1) over duration seconds while enabled.
 // Play(true) runs forward, Play(false) back. A Once tween that reaches its end disables itself
-// and calls onFinished and eventReceiver.SendMessage(callWhenFinished, this).
+// and calls eventReceiver.SendMessage(callWhenFinished, this).
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
-	public delegate void OnFinished(UITweener tween);
+	public enum Style { Once, PingPong }
 
 	public Style style = Style.Once;
 	public float duration = 1f;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
-	public OnFinished onFinished;
 
 	float factor;
 	float direction = 1f;
-
-	public float tweenFactor { get { return factor; } }
 
 	void Update()
 	{
 		float step = duration > 0f ? Time.deltaTime / duration : 1f;
 		factor += step * direction;
-		if (style == Style.Loop && factor > 1f) factor -= Mathf.Floor(factor);
-		else if (style == Style.PingPong && (factor > 1f || factor < 0f))
+		if (style == Style.PingPong && (factor > 1f || factor < 0f))
 		{
 			factor = factor > 1f ? 2f - factor : -factor;
 			direction = -direction;
@@ -161,7 +155,6 @@ public abstract class UITweener : MonoBehaviour
 			factor = Mathf.Clamp01(factor);
 			Sample(factor);
 			enabled = false;
-			if (onFinished != null) onFinished(this);
 			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished)) eventReceiver.SendMessage(callWhenFinished, this);
 			return;
 		}

@@ -49,19 +49,19 @@ namespace UnityEngine
     {
         internal const string ClassName = "com.unity3d.player.UnityPlayerActivity";
         static bool storePays;
-        static JsonArray purchases;
-        static string purchasesFile;
+        // The store's record: in memory only, so it outlives a restart of the app but not the test.
+        static readonly JsonArray purchases = new JsonArray();
 
         /// <summary>For tests only: when true the store completes purchases (records them and sends
-        /// NativeManager PurchaseSuccess); by default it leaves them unpaid and answers nothing.</summary>
-        public static void SetStorePaysForTest(bool pays) => storePays = pays;
-
-        internal static void Forget()
+        /// NativeManager PurchaseSuccess); by default it leaves them unpaid and answers nothing.
+        /// False also forgets what it recorded, as at the end of a test.</summary>
+        public static void SetStorePaysForTest(bool pays)
         {
-            storePays = false;
-            purchases = null;
-            purchasesFile = null;
+            storePays = pays;
+            if (!pays) purchases.Clear();
         }
+
+        internal static void Forget() => storePays = false;
 
         internal static object Call(string name, object[] args)
         {
@@ -82,7 +82,9 @@ namespace UnityEngine
                 case "playContents": PlayContents(arg); break;
                 case "appUpdate":
                     Console.WriteLine("[host] update notice: " + arg);
-                    Send("NativeManager", "ContinueApp", "");
+                    // "force%message%marketUrl": a forced update stops at the market page.
+                    if (arg.StartsWith("Y%")) Console.WriteLine("[host] opens the market page for: " + arg.Substring(arg.LastIndexOf('%') + 1));
+                    else Send("NativeManager", "ContinueApp", "");
                     break;
                 case "escapeKeyDown":
                 case "quit": Application.Quit(); break;
@@ -124,20 +126,6 @@ namespace UnityEngine
                 Console.WriteLine("[host] notice: " + message + "  [OK]");
         }
 
-        static JsonArray Purchases
-        {
-            get
-            {
-                var file = Path.Combine(EngineHost.PersistentDataPath, "host_purchases.json");
-                if (purchases == null || file != purchasesFile)
-                {
-                    purchasesFile = file;
-                    purchases = File.Exists(file) ? (JsonArray)JsonNode.Parse(File.ReadAllText(file)) : new JsonArray();
-                }
-                return purchases;
-            }
-        }
-
         /// <summary>"iapId%id%price%name": unpaid unless a test made the store pay.</summary>
         static void Purchase(string info)
         {
@@ -147,18 +135,16 @@ namespace UnityEngine
                 Console.WriteLine("[host] store: the purchase of " + iapId + " was not paid; nothing is sent back");
                 return;
             }
-            var list = Purchases;
             var receipt = new JsonObject
             {
-                ["orderId"] = "GPA.0000-0000-0000-" + (10000 + list.Count),
+                ["orderId"] = "GPA.0000-0000-0000-" + (10000 + purchases.Count),
                 ["packageName"] = "app.package",
                 ["productId"] = iapId,
                 ["purchaseTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
                 ["purchaseState"] = 0,
                 ["purchaseToken"] = Guid.NewGuid().ToString("N"),
             };
-            list.Add(receipt.DeepClone());
-            File.WriteAllText(purchasesFile, list.ToJsonString());
+            purchases.Add(receipt.DeepClone());
             Console.WriteLine("[host] store: paid " + iapId);
             Send("NativeManager", "PurchaseSuccess", new JsonObject { ["receipt"] = receipt }.ToJsonString());
         }
@@ -167,7 +153,7 @@ namespace UnityEngine
         static void Restore()
         {
             var answer = new JsonArray();
-            foreach (var r in Purchases) answer.Add(new JsonObject { ["receipt"] = r.DeepClone() });
+            foreach (var r in purchases) answer.Add(new JsonObject { ["receipt"] = r.DeepClone() });
             Send("NativeManager", "PurchaseRestore", answer.Count == 0 ? "" : answer.ToJsonString());
         }
 

@@ -134,27 +134,13 @@ namespace UnityEngine
         public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
         public void Apply() { }
 
-        /// <summary>Takes the size from a PNG or JPEG header; false if it is neither.</summary>
+        /// <summary>Takes the size from a PNG header; false if it is not a PNG.</summary>
         public bool LoadImage(byte[] data)
         {
             int width = 0, height = 0;
             if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
             {
                 width = Png.BE(data, 16); height = Png.BE(data, 20);
-            }
-            else if (data.Length > 4 && data[0] == 0xFF && data[1] == 0xD8)
-            {
-                // Walk the JPEG segments to the frame header (SOF0..SOF15 except DHT, JPG, DAC).
-                for (int i = 2; i + 9 < data.Length && data[i] == 0xFF;)
-                {
-                    byte m = data[i + 1];
-                    if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
-                    {
-                        height = data[i + 5] << 8 | data[i + 6]; width = data[i + 7] << 8 | data[i + 8];
-                        break;
-                    }
-                    i += 2 + (data[i + 2] << 8 | data[i + 3]);
-                }
             }
             if (width <= 0 || height <= 0) return false;
             w = width; h = height; pixels = null;
@@ -170,7 +156,7 @@ namespace UnityEngine
         internal float len;
         public float length => len;
 
-        /// <summary>Length from the WAV header, the last Ogg page, or for MP3 the size at 128 kbps.</summary>
+        /// <summary>Length from the WAV header, else (MP3) the size at 128 kbps.</summary>
         internal static AudioClip FromBytes(byte[] b, string extension)
         {
             float len = b.Length * 8f / 128000f;
@@ -188,12 +174,6 @@ namespace UnityEngine
                         if (id == "data" && byteRate > 0) { len = (float)Math.Min(size, b.Length - i - 8) / byteRate; break; }
                         i += 8 + size + (size & 1);
                     }
-                }
-                else if (ext == ".ogg" && b.Length > 27 && Encoding.ASCII.GetString(b, 0, 4) == "OggS")
-                {
-                    int rate = BitConverter.ToInt32(b, 27 + b[26] + 12);
-                    int last = Encoding.ASCII.GetString(b).LastIndexOf("OggS", StringComparison.Ordinal);
-                    if (rate > 0) len = BitConverter.ToInt64(b, last + 6) / (float)rate;
                 }
             }
             catch (ArgumentException) { }

@@ -3,7 +3,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -54,7 +53,6 @@ namespace UnityEngine
         public bool isDone => done;
         public string error => done ? failure : null;
         public byte[] bytes => done && data != null ? data : new byte[0];
-        public string text => new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF');
 
         /// <summary>A new texture each time, sized from the image header (8x8 if not an image).</summary>
         public Texture2D texture => Texture2D.FromBytes(bytes);

@@ -1,7 +1,8 @@
 // Stand-in for the backend API and the CDN the app talks to. The app reaches it as an HTTP proxy, so a
 // request line carries the whole address ("GET http://app-api.example:7010/api/ping HTTP/1.1"); the
-// host is ignored and the path picks the answer. Answers are computed from the request and the files
-// in the data folder, which are read again on every request, so a test can edit a copy of the folder.
+// host is ignored but for the app's two connection checks, and the path picks the answer. Answers are
+// computed from the request and the files in the data folder, which are read again on every request,
+// so a test can edit a copy of the folder; anything else is missing (404).
 using System;
 using System.Buffers.Binary;
 using System.IO;
@@ -97,8 +98,10 @@ public class StandInServer
 		string[] s = path.Trim('/').Split('/');
 		bool Is(int length, params string[] start) => (length == 0 || s.Length == length) && start.Select((x, i) => i < s.Length && s[i] == x).All(b => b);
 
-		// The one refusal: any path under /refused/ is missing (404), e.g. a single's fileUrl moved there.
+		// Any path under /refused/ is missing (404), e.g. a single's fileUrl moved there.
 		if (Is(0, "refused")) return (404, TEXT, Encoding.UTF8.GetBytes("not found"));
+		// The connection checks (HttpInstance): the address answers.
+		if (path == "/" && (url.Host == "www.google.com" || url.Host == "www.availability-check.example")) return Text("ok");
 		if (Is(2, "api", "ping")) return Text(Setting("pingMs"));
 		if (Is(5, "api", "domain", "individual")) return Json(new JsonObject { ["http"] = Setting("domain") });
 		if (Is(2, "api")) return Text(Setting("featured"));
@@ -117,7 +120,7 @@ public class StandInServer
 			JsonNode cards = catalog["wordCards"][path];
 			if (cards != null) return Zip(CardFiles((int)cards));
 		}
-		return Text("ok");
+		return (404, TEXT, Encoding.UTF8.GetBytes("not found"));
 	}
 
 	// Status 0 when the posted receipt's productId is the store or discount in-app id of the package's
