@@ -102,11 +102,7 @@ public class PurchaseTests
 			Assert.Contains("[host] purchase(\"letters_subjectword_dc%4271%\")", app.Output);
 
 			// The first full package, bought from the single DC event's popup.
-			HostActivity.SetStorePaysForTest(true);
-			app.Send("PopupManager", "OpenDCEventPopup", false);
-			app.Do("DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
-			app.PassKidsLock();
-			app.Until(() => AppData.Instance.FullPackagePurchased);
+			BuyFirstFullPackage(app);
 			app.Send("MainManager", "OpenEventPopup");
 			Assert.Matches("event_dc_subjectword.png(.*\n)+.*\"5,500원\".*\n.*\"3,300원\".*\n.*\"40\"", app.Screen(Popups));
 		}
@@ -163,11 +159,7 @@ public class PurchaseTests
 			Assert.Equal("ParentPopup\n", app.Screen(Popups));
 
 			// Once the first full package is bought no DC event is open.
-			HostActivity.SetStorePaysForTest(true);
-			app.Send("PopupManager", "OpenDCEventPopup", false);
-			app.Do("DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
-			app.PassKidsLock();
-			app.Until(() => AppData.Instance.FullPackagePurchased);
+			BuyFirstFullPackage(app);
 			app.Send("MainManager", "OpenEventPopup");
 			app.Do("EventPopup(Clone)/Sprites/ClickOk OnClick");
 			Assert.Contains("OpenURL: http://www.example.com/app", app.Output);
@@ -176,6 +168,16 @@ public class PurchaseTests
 			app.Send("MainManager", "OpenEventPopup");
 			Assert.Contains("EventPopup(Clone)", app.Screen(Popups));
 		}
+	}
+
+	/// <summary>The store pays; the first full package is bought from the single DC event's popup.</summary>
+	static void BuyFirstFullPackage(AppRun app)
+	{
+		HostActivity.SetStorePaysForTest(true);
+		app.Send("PopupManager", "OpenDCEventPopup", false);
+		app.Do("DcEventPopup(Clone)/Sprites/PackagePurchase OnClick");
+		app.PassKidsLock();
+		app.Until(() => AppData.Instance.FullPackagePurchased);
 	}
 
 	static void Settings(AppRun app, string button)
