@@ -14,7 +14,8 @@ public class AnimationTests
 			wheel.AddComponent<AniWheel>();
 			GameObject still = new GameObject("Still");
 			still.AddComponent<AniWheel>().stopAnimation = true;
-			EngineHost.Wait(0.3f);
+			// Counted in frames, not seconds: the animations step once a frame.
+			for (int i = 0; i < 3; i++) EngineHost.Frame();
 			Assert.NotEqual(30f, wheel.transform.localEulerAngles.z, 1);
 			Assert.Equal(0f, still.transform.localEulerAngles.z, 1);
 
@@ -38,7 +39,7 @@ public class AnimationTests
 			button.SendMessage("OnClick");
 			Assert.Equal(0.95f, sprite.alpha, 3);
 			Assert.Equal(1.05f, button.transform.localScale.x, 3);
-			EngineHost.Wait(0.6f);
+			for (int i = 0; i < 20; i++) EngineHost.Frame();
 			Assert.Equal(1f, sprite.alpha);
 			Assert.Equal(Vector3.one, button.transform.localScale);
 		}
