@@ -112,6 +112,10 @@ public static class MainLevel
 		settings.transform.localPosition = new Vector3(580, 0, 0);
 		settings.AddComponent<AniButton>();
 		TapRelay.On(settings, uiObject, "OpenSettingPopup");
+		GameObject fullPackage = Build.Sprite(main.header.transform, "FullPackageButton", "main_full").gameObject;
+		fullPackage.transform.localPosition = new Vector3(480, 0, 0);
+		fullPackage.AddComponent<AniButton>();
+		TapRelay.On(fullPackage, uiObject, "OpenFullPacakgePurchasePopup");
 		main.pororoTV = Build.Sprite(main.header.transform, "PororoTV", "main_tv").gameObject;
 		main.pororoTV.transform.localPosition = new Vector3(-560, 0, 0);
 		main.pororoTV.AddComponent<AniButton>();

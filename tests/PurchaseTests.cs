@@ -26,8 +26,7 @@ public class PurchaseTests
 			Assert.DoesNotContain("[host] purchase(", app.Output);
 
 			Settings(app, "kidslockOff");
-			app.Send("MainUIManager", "OpenFullPacakgePurchasePopup");
-			app.Do("FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
+			app.Do("FullPackageButton OnClick", "FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
 			app.PassKidsLock();
 			Assert.Contains("[host] store: the purchase of letters_full_v2 was not paid", app.Output);
 
@@ -38,8 +37,7 @@ public class PurchaseTests
 			app.Until(() => app.Output.Contains("result : {\"status\":1}"));
 			Assert.Contains("main_bi_lock", app.Screen("03Contents(Clone)"));
 
-			app.Send("MainUIManager", "OpenFullPacakgePurchasePopup");
-			app.Do("FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
+			app.Do("FullPackageButton OnClick", "FullPackagePurchasePopup(Clone)/FullPackagePurchase OnClick");
 			app.PassKidsLock();
 			app.Until(() => app.Output.Contains("result : {\"status\":0}"));
 			Assert.True(AppData.Instance.FullPackageV2Purchased);

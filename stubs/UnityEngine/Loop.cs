@@ -104,11 +104,12 @@ namespace UnityEngine
         public static void Wait(float seconds)
         {
             var sw = Stopwatch.StartNew();
-            for (int n = 1; sw.Elapsed.TotalSeconds < seconds && !Quitting; n++)
+            for (int n = 1; !Quitting; n++)
             {
+                double nap = Math.Min(n / 60.0, seconds) - sw.Elapsed.TotalSeconds;
+                if (nap > 0) Thread.Sleep((int)Math.Ceiling(nap * 1000));
+                if (n / 60.0 > seconds || nap <= 0 && sw.Elapsed.TotalSeconds >= seconds) break;
                 Frame();
-                double now = sw.Elapsed.TotalSeconds, nap = Math.Min(n / 60.0 - now, seconds - now);
-                if (nap > 0) Thread.Sleep(TimeSpan.FromSeconds(nap));
             }
         }
 
