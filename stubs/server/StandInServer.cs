@@ -99,7 +99,7 @@ public class StandInServer
 		bool Is(int length, params string[] start) => (length == 0 || s.Length == length) && start.Select((x, i) => i < s.Length && s[i] == x).All(b => b);
 
 		// Any path under /refused/ is missing (404), e.g. a single's fileUrl moved there.
-		if (Is(0, "refused")) return (404, TEXT, Encoding.UTF8.GetBytes("not found"));
+		if (Is(0, "refused")) return NotFound();
 		// The connection checks (HttpInstance): the address answers.
 		if (path == "/" && (url.Host == "www.google.com" || url.Host == "www.availability-check.example")) return Text("ok");
 		if (Is(2, "api", "ping")) return Text(Setting("pingMs"));
@@ -120,7 +120,7 @@ public class StandInServer
 			JsonNode cards = catalog["wordCards"][path];
 			if (cards != null) return Zip(CardFiles((int)cards));
 		}
-		return (404, TEXT, Encoding.UTF8.GetBytes("not found"));
+		return NotFound();
 	}
 
 	// Status 0 when the posted receipt's productId is the store or discount in-app id of the package's
@@ -181,10 +181,11 @@ public class StandInServer
 	(int, string, byte[]) DataFile(string name)
 	{
 		string file = Path.Combine(dataDir, name);
-		return File.Exists(file) ? (200, JSON, File.ReadAllBytes(file)) : (404, TEXT, Encoding.UTF8.GetBytes("not found"));
+		return File.Exists(file) ? (200, JSON, File.ReadAllBytes(file)) : NotFound();
 	}
 
 	static (int, string, byte[]) Text(string text) => (200, TEXT, Encoding.UTF8.GetBytes(text));
+	static (int, string, byte[]) NotFound() => (404, TEXT, Encoding.UTF8.GetBytes("not found"));
 	static (int, string, byte[]) Json(JsonNode json) => (200, JSON, Encoding.UTF8.GetBytes(json.ToJsonString(Out)));
 
 	// A white RGB PNG: IHDR, one zlib IDAT of filter-0 rows, IEND, each chunk with its CRC32.
