@@ -17,7 +17,7 @@ public class ApiLoader : MonoBehaviour {
 	
 	/// <summary>
 	/// A real answer is stored under key. "error" or empty falls back to the stored copy. If
-	/// neither exists the result is empty and callers stop there.
+	/// neither exists the result is empty and callers stop there, but for the A/B test, which goes on.
 	/// </summary>
 	string PrefSetAndGetApi (string key, string value) {
 		if (value == "error" || value == string.Empty) {
@@ -113,6 +113,7 @@ public class ApiLoader : MonoBehaviour {
 		HttpInstance.Instance.GetHttpContent(ApiUtil.GetABTest(), false, delegate(string value) {
 			value = PrefSetAndGetApi("api_abtest", value);
 			if (value == string.Empty) {
+				LoadApiProduct();
 				return;
 			}
 			JSONObject json = new JSONObject(value);

@@ -45,7 +45,7 @@ public class AppAgent
 		// _applicationDataPath.
 		if(Application.isEditor == true)
 		{
-			rootFolder = GetRootPath();
+			rootFolder = GetRootPath() + "/";
 		}
 		else
 		{

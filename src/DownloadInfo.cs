@@ -189,6 +189,7 @@ public class DownloadInfo : IZipper {
 
     public void UnzipFailed() {
         owner.UnzipFailed();
+        HideUIInfo();
         DeleteFile();
         DeleteFolder();
     }

@@ -134,6 +134,8 @@ public class DownloadManager : MonoBehaviour {
             downloaderDic.Remove(downInfo.ID);
             if(isCancel) {
                 downer.CancelDownload();
+            } else {
+                Destroy(downer);
             }
 		}
 	}

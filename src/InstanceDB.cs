@@ -307,7 +307,7 @@ public class InstanceDB : MonoBehaviour
 		{
 			Products p = GetProducts(pair.Value.Iap);
 			
-			if(p.StoreIapId.IndexOf("pororohangeul_wordplay") > 0)
+			if(p != null && p.StoreIapId.IndexOf("pororohangeul_wordplay") > 0)
 			{
 				return !pair.Value.Purchased;
 			}

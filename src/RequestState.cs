@@ -7,4 +7,6 @@ public class RequestState
 {
 	public WebRequest webRequest;
 	public string errorMessage;
+	/// <summary>Set by the response callback once errorMessage holds its final value.</summary>
+	public volatile bool responded;
 }

@@ -288,6 +288,7 @@ public class UiContents : MonoBehaviour, IZipperForMono
     public void UnzipFailed()
     {
         downloading = false;
+        unzipping = false;
         icon.ShowSprite();
         Util.DeleteFolder(contentsInfo.GetContentsPath());
         RefreshStatus();

@@ -36,11 +36,11 @@ public class WebAsync {
 
 		IAsyncResult asyncResult = req.BeginGetResponse(RespCallback, asyncState);
 		// If nothing arrives within TIMEOUT, ScanTimeoutCallback aborts the request, which
-		// completes asyncResult with an error so the loop below can end.
+		// completes it with an error, so RespCallback sets responded and the loop below can end.
 		ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(ScanTimeoutCallback), asyncState, TIMEOUT * 1000, true);
 		
 		// Polls once per frame so the main thread is never blocked while waiting.
-		while(!asyncResult.IsCompleted) {
+		while(!asyncState.responded) {
 			yield return null;
 		}
 
@@ -53,6 +53,7 @@ public class WebAsync {
 		} 
 		else
 		{
+			asyncState.webRequest.GetResponse().Close();
 			result( false );
 		}
 	}
@@ -102,6 +103,9 @@ public class WebAsync {
 	{
 		StringBuilder sb = new StringBuilder();
 		byte[] buf = new byte[8192];
+		// One decoder for the whole body keeps a character whose bytes two reads split.
+		Decoder utf8 = Encoding.UTF8.GetDecoder();
+		char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buf.Length)];
 
 		HttpWebRequest request = null;
 
@@ -115,6 +119,8 @@ public class WebAsync {
 		catch(Exception e) 
 		{
 			Util.Log("abc : " + fullpath +"\n"+ e.ToString());
+			result("error");
+			yield break;
 		}
 
 		Util.Log(fullpath);
@@ -141,7 +147,7 @@ public class WebAsync {
 
 		ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(ScanTimeoutCallback), asyncState, TIMEOUT * 1000, true);
 		
-		while(!asyncResult.IsCompleted) {
+		while(!asyncState.responded) {
 			yield return null;
 		}
 		
@@ -170,7 +176,7 @@ public class WebAsync {
 					
 					if( count != 0 ) 
 					{ 
-						tempString	= System.Text.Encoding.UTF8.GetString( buf, 0, count ); 
+						tempString	= new string( chars, 0, utf8.GetChars( buf, 0, count, chars, 0 ) ); 
 						sb.Append(tempString );
 					}
 				}
@@ -193,6 +199,8 @@ public class WebAsync {
 	{
 		StringBuilder sb = new StringBuilder();
 		byte[] buf = new byte[8192];
+		Decoder utf8 = Encoding.UTF8.GetDecoder();
+		char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buf.Length)];
 
 		HttpWebRequest request = null;
 		try 
@@ -206,6 +214,8 @@ public class WebAsync {
 		catch(Exception e) 
 		{
 			Util.Log("abc"+e.ToString());
+			result("error");
+			yield break;
 		}
 
 		if(isSsl)
@@ -237,16 +247,16 @@ public class WebAsync {
 		
 		ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(ScanTimeoutCallback), asyncState, TIMEOUT * 1000, true);
 		
-		while(!asyncResult.IsCompleted) {
+		while(!asyncState.responded) {
 			yield return null;
 		}
 		
 		if(asyncState.errorMessage != null) {
 			if(asyncState.errorMessage.Contains("404") || asyncState.errorMessage.Contains("NameResolutionFailure")) {
-				result("error");
 			} else {
 				Debug.LogWarning("[WebAsync] Error trying to verify if URL '" + url + "' exists: " + asyncState.errorMessage);
 			}
+			result("error");
 		} else {
 
 			HttpWebRequest res = (HttpWebRequest)asyncState.webRequest;
@@ -262,12 +272,14 @@ public class WebAsync {
 				
 				if( count != 0 ) 
 				{ 
-					tempString	= System.Text.Encoding.UTF8.GetString( buf, 0, count ); 
+					tempString	= new string( chars, 0, utf8.GetChars( buf, 0, count, chars, 0 ) ); 
 					sb.Append(tempString );
 				}
 			}
 			while( count > 0);
 			
+			resStream.Close();
+			response.Close();
 			Util.Log("this.result(sb.ToString())::"+sb.ToString());
 			result(sb.ToString());
 		}
@@ -281,6 +293,8 @@ public class WebAsync {
 
 		StringBuilder sb = new StringBuilder();
 		byte[] buf = new byte[8192];
+		Decoder utf8 = Encoding.UTF8.GetDecoder();
+		char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buf.Length)];
 
 		HttpWebRequest request = null;
 		try 
@@ -299,6 +313,8 @@ public class WebAsync {
 		catch(Exception e) 
 		{
 			Util.Log("abc"+e.ToString());
+			result("error");
+			yield break;
 		}
 		
 		if(isSsl)
@@ -338,18 +354,17 @@ public class WebAsync {
 		
 		ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(ScanTimeoutCallback), asyncState, TIMEOUT * 1000, true);
 
-		while(!asyncResult.IsCompleted) {
+		while(!asyncState.responded) {
 			yield return null;
 		}
 		
 		if(asyncState.errorMessage != null) {
 			if(asyncState.errorMessage.Contains("404") || asyncState.errorMessage.Contains("NameResolutionFailure")) {
 
-				result("error");
-
 			} else {
 				Debug.LogWarning("[WebAsync] Error trying to verify if URL '" + url + "' exists: " + asyncState.errorMessage);
 			}
+			result("error");
 
 		} else {
 			
@@ -368,12 +383,14 @@ public class WebAsync {
 				
 				if( count != 0 ) 
 				{ 
-					tempString	= System.Text.Encoding.UTF8.GetString( buf, 0, count ); 
+					tempString	= new string( chars, 0, utf8.GetChars( buf, 0, count, chars, 0 ) ); 
 					sb.Append(tempString );
 				}
 			}
 			while( count > 0);
 			
+			resStream.Close();
+			response.Close();
 			Util.Log("this.result(sb.ToString())::"+sb.ToString());
 			result(sb.ToString());
 		}
@@ -383,6 +400,8 @@ public class WebAsync {
 	{
 		StringBuilder sb = new StringBuilder();
 		byte[] buf = new byte[8192];
+		Decoder utf8 = Encoding.UTF8.GetDecoder();
+		char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buf.Length)];
 
 		HttpWebRequest request = null;
 
@@ -395,6 +414,8 @@ public class WebAsync {
 		catch(Exception e) 
 		{
 			Util.Log("abc"+e.ToString());
+			result("error");
+			yield break;
 		}
 		
 		if(isSsl)
@@ -418,7 +439,7 @@ public class WebAsync {
 		
 		ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(ScanTimeoutCallback), asyncState, TIMEOUT * 1000, true);
 		
-		while(!asyncResult.IsCompleted) {
+		while(!asyncState.responded) {
 			yield return null;
 		}
 		
@@ -447,12 +468,14 @@ public class WebAsync {
 				
 				if( count != 0 ) 
 				{ 
-					tempString	= System.Text.Encoding.UTF8.GetString( buf, 0, count ); 
+					tempString	= new string( chars, 0, utf8.GetChars( buf, 0, count, chars, 0 ) ); 
 					sb.Append(tempString );
 				}
 			}
 			while( count > 0);
 			
+			resStream.Close();
+			response.Close();
 			Util.Log("this.result(sb.ToString())::"+sb.ToString());
 			result(sb.ToString());
 		}
@@ -483,7 +506,7 @@ public class WebAsync {
 		IAsyncResult asyncResult = request.BeginGetResponse(RespCallback, asyncState);
 		ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(ScanTimeoutCallback), asyncState, request.Timeout, true);
 		
-		while(!asyncResult.IsCompleted) {
+		while(!asyncState.responded) {
 			yield return null;
 		}
 		
@@ -504,6 +527,7 @@ public class WebAsync {
 		Stream resStream = response.GetResponseStream();
 		int	count 		 = 0;
 		float total 	 = 0;
+		bool failed		 = false;
 		// 256 KB per read, with one chunk written per frame.
 		byte[] buf 		 = new byte[262144];
 		using( FileStream file = new FileStream(filePath, FileMode.Create) )
@@ -515,7 +539,7 @@ public class WebAsync {
 					
 					total += count;
 					// A fraction of the whole file, for example 131072 of 524288 bytes gives 0.25.
-					float status = total / response.ContentLength;
+					float status = response.ContentLength > 0 ? total / response.ContentLength : 0;
 
 					if(downInfo.Progress != null)
 						downInfo.Progress.value = status;
@@ -524,6 +548,9 @@ public class WebAsync {
 						downInfo.StatusInfo.text = (int)(status * 100) + " %";				
 				}catch(Exception e){
 					Util.LogError(e.StackTrace);	
+					// A read that throws (the connection dropped) or a write that does ends the download as failed.
+					failed = true;
+					count = 0;
 				}
 
 				// Yields after each chunk so the progress bar and label can redraw.
@@ -546,7 +573,7 @@ public class WebAsync {
 		}
 		
 		yield return null;
-		result("SUCCESS");
+		result(failed ? "FAIL" : "SUCCESS");
 	}
 	
 	/// <summary>
@@ -556,7 +583,7 @@ public class WebAsync {
 	private static void RespCallback(IAsyncResult asyncResult)
 	{
 		// Runs on a thread pool thread and only records the error message; the coroutine reads it
-		// once IsCompleted is true.
+		// once responded is true.
 		RequestState myRequestState = (RequestState)asyncResult.AsyncState;
 		WebRequest myWebRequest1 = myRequestState.webRequest;
 		//    if not timed out this will succeed else will ObjectDisposedException
@@ -567,6 +594,7 @@ public class WebAsync {
 		catch (WebException e) {
 			myRequestState.errorMessage = e.Message;
 		}
+		myRequestState.responded = true;
 	}
 	
 	/// <summary>

@@ -71,10 +71,12 @@ public class LessonTests
 	}
 
 	[Fact]
-	public void ARefusedDownloadShowsTheNetworkMessageAndCancelsTheQueue()
+	public void ARefusedDownloadShowsTheNetworkMessageAndCancelsTheQueueAndAFailedUnzipCanBeTappedAgain()
 	{
-		using (AppRun app = new AppRun(data => StartupTests.Edit(data, "catalog.json",
-			"http://cdn.contents.example:8080/webdav/content/lesson/c01.zip", Refused)))
+		using (AppRun app = new AppRun(data => {
+			StartupTests.Edit(data, "catalog.json", "http://cdn.contents.example:8080/webdav/content/lesson/c01.zip", Refused);
+			StartupTests.Edit(data, "catalog.json", "content/lesson/c02.zip", "content/img/c02.png");
+		}))
 		{
 			app.ToMain();
 			app.Do("Consonant OnClick");
@@ -85,6 +87,14 @@ public class LessonTests
 			Assert.False(Directory.Exists(AppAgent.ContentsFolder + "c01"));
 			Assert.False(Directory.Exists(AppAgent.ContentsFolder + "c02"));
 			Assert.False(DownloadManager.Instance.IsDownloading());
+
+			// c02's address answers a picture: it downloads, its unzip fails, and a tap tries again.
+			app.Until(Runnable);
+			app.Do("02Contents(Clone) OnClick");
+			app.Until(() => Icon(2) == "main_bi_down");
+			Assert.False(Tile(2).progressBar.gameObject.activeSelf);
+			app.Do("02Contents(Clone) OnClick");
+			Assert.Equal("hidden", Icon(2));
 		}
 	}
 

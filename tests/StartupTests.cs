@@ -1,5 +1,9 @@
 // Start-up through the intro to the main screen, the update check, and the main screen's own jobs.
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +42,19 @@ public class StartupTests
 			app.Until(() => EngineHost.Quitting, 60);
 			Assert.Contains("[host] toast: 네트워크에 연결할 수 없습니다", app.Output);
 			Assert.NotEqual("Main", Application.loadedLevelName);
+		}
+	}
+
+	[Fact]
+	public void WithoutAnAbTestAnswerOrAProductForAPackageTheAppStillReachesMainAndOpensTheEventPopup()
+	{
+		using (AppRun app = new AppRun(data => {
+			File.Delete(Path.Combine(data, "abtest.json"));
+			Edit(data, "catalog.json", "\"iap\": 4269", "\"iap\": 4299");
+		}))
+		{
+			app.ToMain();
+			app.Until(() => GameObject.Find("DcEventPopup(Clone)") != null, 3);
 		}
 	}
 
@@ -103,7 +120,8 @@ public class StartupTests
 	[Fact]
 	public void HttpClientGetsPostsPutsDeletesAndChecksTheNetwork()
 	{
-		using (AppRun app = new AppRun(boot: false))
+		string abtest = "{\"chargePopup\": \"" + new string('가', 8000) + "\"}";
+		using (AppRun app = new AppRun(data => File.WriteAllText(Path.Combine(data, "abtest.json"), abtest), false))
 		{
 			AppAgent.Init("device", "G", "1.0.0", "ko");
 			string get = null, post = null, put = null, delete = null;
@@ -120,6 +138,29 @@ public class StartupTests
 			Assert.Contains("\"status\":0", delete);
 			Assert.True(net);
 			Assert.True(HttpInstance.Instance.CheckForInternetConnection());
+
+			// A body of several reads keeps the characters whose bytes two reads split.
+			get = null;
+			HttpInstance.Instance.GetHttpContent(ApiUtil.GetABTest(), false, v => get = v);
+			app.Until(() => get != null);
+			Assert.Equal(abtest, get);
+
+			// A download whose connection drops before its promised length fails.
+			TcpListener dropping = new TcpListener(IPAddress.Loopback, 0);
+			dropping.Start();
+			new Thread(() => {
+				using (TcpClient client = dropping.AcceptTcpClient())
+				{
+					client.GetStream().Read(new byte[4096]);
+					client.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 100000\r\n\r\n" + new string('x', 1000)));
+				}
+			}) { IsBackground = true }.Start();
+			string download = null;
+			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)dropping.LocalEndpoint).Port);
+			HttpInstance.Instance.StartCoroutine(WebAsync.Download(new DownloadInfo(null, "http://cdn.contents.example:8080/c01.zip", "c01", null), v => download = v));
+			app.Until(() => download != null);
+			dropping.Stop();
+			Assert.Equal("FAIL", download);
 		}
 	}
 
