@@ -89,7 +89,7 @@ public class ContentsGroupManager : MonoBehaviour, KidsLockListener
 		if (transform.childCount > 2)
 		{
 			// Reuse existing cells: add only the missing ones, hide surplus ones, or re-show all
-			// when the count matches exactly.
+			// when the count matches exactly; the lesson cells are shown again below.
 			if (transform.childCount	< total + 1)
 			{
 				for (int i = transform.childCount; i <= total; i++)
@@ -119,6 +119,7 @@ public class ContentsGroupManager : MonoBehaviour, KidsLockListener
 			for (int i = 1; i <= total; i++)
 			{
 				GameObject go = transform.GetChild(i).gameObject;
+				go.SetActive(true);
 				// A lesson with no entry in the package's Singles list gets -1 as its single id.
 				if (package.Singles.Count >= i)
 				{
@@ -161,7 +162,7 @@ public class ContentsGroupManager : MonoBehaviour, KidsLockListener
 	{
 		isEnable = true;
 		// Before SetInfos has run there is no group to reload atlases for.
-		if (contentsType == string.Empty) return;
+		if (string.IsNullOrEmpty(contentsType)) return;
 		
 		if (AppAgent.USE_CATEGORY_SUBJECTWORD)
 		{

@@ -12,7 +12,7 @@ public class DCEventPopup : CommonPopup, ForceClosePopup {
 	
 	/// <summary>
 	/// Used by the featured and fairytale discount paths. The fairytale path never reads AppData's
-	/// event, so it leaves dcEvent null.
+	/// event, so it leaves dcEvent null and keeps the popup's own background.
 	/// </summary>
 	public void SetInfos(PopupManager manager, bool fairytaleDCEvent) {
 		isRemovablePopup = false;
@@ -34,7 +34,7 @@ public class DCEventPopup : CommonPopup, ForceClosePopup {
 	/// e.g. OffPrice 10000 and DcPrice 7000 give "30".
 	/// </summary>
 	IEnumerator SetInfos() {
-		SetBackground(dcEvent.image);
+		if(dcEvent != null) SetBackground(dcEvent.image);
 		yield return null;
 		
 		if(!fairytaleDCEvent) {

@@ -78,11 +78,15 @@ public class MoveNextMenu : MonoBehaviour, IInfoExecuter
 
 
         // A click during a download or unzip asks to stop instead of driving. The drive starts
-        // from ExecuteYes once the user confirms.
+        // from ExecuteYes once the user confirms. A click while the car drives restarts that
+        // drive, so only one runs.
         if (DownloadManager.Instance.IsDownloading() || contentManager.IsUnzipping())
             contentManager.StopDownload(this);
         else
-            StartCoroutine(Drive());
+        {
+            StopCoroutine("Drive");
+            StartCoroutine("Drive");
+        }
     }
 
     private IEnumerator Drive()
@@ -126,7 +130,7 @@ public class MoveNextMenu : MonoBehaviour, IInfoExecuter
         // Both the queued downloads and any running unzip are cancelled before driving away.
         DownloadManager.Instance.CancelAllDownload();
         contentManager.CancelAllDownload();
-        StartCoroutine(Drive());
+        StartCoroutine("Drive");
     }
 
     public void ExecuteNo() { }

@@ -61,10 +61,11 @@ public class MyWordCardManager : WordCardManager
     public override void SetWordCard(int wordIdx)
     {
         curWordIdx = wordIdx;
-        // Changing page always resets the delete state, and the button sprite follows it.
-        isDeleteMode = false;
-
-        SetDeleteSprite();
+        // Changing page always leaves delete mode, on the cards too, and the button sprite follows it.
+        if (isDeleteMode)
+            SetDeleteMode();
+        else
+            SetDeleteSprite();
         base.SetWordCard(wordIdx);
         SetArrow(wordIdx);
     }

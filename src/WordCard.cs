@@ -80,7 +80,7 @@ public class WordCard : MonoBehaviour {
 
                 if (isUserCard)
                 {
-                    this.transform.localScale += new Vector3(cardPosX, 0, 0);
+                    this.transform.localScale += new Vector3(-cardPosX, 0, 0);
                 }
                 else
                 {
@@ -112,8 +112,8 @@ public class WordCard : MonoBehaviour {
 		
 		imgList.Clear();
 
-		// With no back image there is nothing to load, so LoadEnd is set at once.
-		if (word.GetBackImagePath() == string.Empty)
+		// With no word or no back image there is nothing to load, so LoadEnd is set at once.
+		if (word == null || word.GetBackImagePath() == string.Empty)
 		{
 			if (isUserCard && texture.hasDynamicMaterial)
 				NGUITools.Destroy(texture.mainTexture);

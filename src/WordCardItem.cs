@@ -76,8 +76,8 @@ public class WordCardItem : MonoBehaviour {
     public virtual void SetWord(Word word) {
         this.word = word;
 
-        // During the intro an empty slot is hidden; otherwise a null word still reaches
-        // CheckFiles.
+        // During the intro an empty slot is hidden; otherwise a null word leaves the card empty,
+        // with no sound file and no images.
         if (AppAgent.IsIntroStart && word == null) {
             gameObject.SetActive(false);
             return;
@@ -93,7 +93,7 @@ public class WordCardItem : MonoBehaviour {
     }
 
     protected virtual void CheckFiles(Word word) {
-        StartCoroutine(GetCacheSound(word.GetSoundPath(), value => {
+        StartCoroutine(GetCacheSound(word == null ? string.Empty : word.GetSoundPath(), value => {
             if (value != null) {
                 sound = value;
             }

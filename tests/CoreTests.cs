@@ -65,13 +65,9 @@ public class CoreTests
 			app.Until(() => File.Exists(AppAgent.ContentsFolder + "consonant/01/1.png"));
 			app.Until(() => !File.Exists(AppAgent.CacheFolder + "init.zip"));
 
-			string resources = Path.Combine(app.AppDir, "..", "resources");
-			Directory.CreateDirectory(resources);
-			foreach (string f in Directory.GetFiles(EngineHost.ResourcesRoot)) File.Copy(f, Path.Combine(resources, Path.GetFileName(f)));
-			File.WriteAllText(Path.Combine(resources, "init.bytes"), "not a zip");
+			app.EditResource("init.bytes", bytes => "not a zip");
 			PlayerPrefs.SetInt(Installer.VERSION, 0);
 			app.Start();
-			EngineHost.ResourcesRoot = resources;
 			app.Until(() => app.Output.Contains("failed"));
 			Assert.True(File.Exists(AppAgent.CacheFolder + "init.zip"));
 		}

@@ -68,6 +68,16 @@ public sealed class AppRun : IDisposable
 		if (boot) EngineHost.Boot();
 	}
 
+	/// <summary>From the next load on, Resources come from a copy with the file's text edited.</summary>
+	public void EditResource(string file, Func<string, string> edit)
+	{
+		string resources = Path.Combine(AppDir, "..", "resources");
+		Directory.CreateDirectory(resources);
+		foreach (string f in Directory.GetFiles(EngineHost.ResourcesRoot)) File.Copy(f, Path.Combine(resources, Path.GetFileName(f)));
+		File.WriteAllText(Path.Combine(resources, file), edit(File.ReadAllText(Path.Combine(resources, file))));
+		EngineHost.ResourcesRoot = resources;
+	}
+
 	/// <summary>Player commands, one a line, as typed: a frame runs after each, as in the player.</summary>
 	public void Do(params string[] lines)
 	{

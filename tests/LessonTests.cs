@@ -1,6 +1,7 @@
 // The lesson grid of a category as the player drives it: opening, download, play, update, delete mode
 // and the next-category car.
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -169,8 +170,11 @@ public class LessonTests
 	[Fact]
 	public void TheCarDrivesToTheNextCategoryInTurnAndHomeGoesBackAskingFirstWhileDownloading()
 	{
-		using (AppRun app = new AppRun())
+		using (AppRun app = new AppRun(boot: false))
 		{
+			// Five combined letters: fewer lessons than the groups before and after them.
+			app.EditResource("card.txt", words => Regex.Replace(words, "consists,([6-9]|10),.\n", ""));
+			app.Start();
 			app.ToMain();
 			app.Do("SubjectWord OnClick", "NextMenu OnClick");
 			Assert.Contains("[host] dialog \"알림\": 콘텐츠 다운로드를 중지하고 이동하시겠습니까?", app.Output);
@@ -178,11 +182,12 @@ public class LessonTests
 			app.Until(() => Tile(1).background.spriteName == "main_bi_01_bg");
 			Assert.False(Directory.Exists(AppAgent.ContentsFolder + "t01"));
 			app.Until(() => Icon(2) == "main_bi_play");
-			app.Do("NextMenu OnClick");
+			app.Do("NextMenu OnClick", "NextMenu OnClick");
 			app.Until(() => Tile(1).background.spriteName == "main_bi_16_bg");
-			Assert.False(Tile(11).gameObject.activeSelf);
+			Assert.False(Tile(6).gameObject.activeSelf);
 			app.Do("NextMenu OnClick");
 			app.Until(() => Tile(1).background.spriteName == "story_bi_01_bg");
+			Assert.True(Tile(10).gameObject.activeSelf);
 
 			app.Until(Runnable);
 			app.Do("01Contents(Clone) OnClick", "HomeButton OnClick");

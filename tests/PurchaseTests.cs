@@ -98,6 +98,9 @@ public class PurchaseTests
 			app.Do("ThirdDcEventPopup(Clone)/PackagePurchase OnClick");
 			app.PassKidsLock();
 			Assert.Contains("[host] purchase(\"letters_subjectword_dc%4271%\")", app.Output);
+			app.Send("PopupManager", "OpenDCEventPopup", true);
+			Assert.Matches("\"12,100원\".*\n.*\"6,600원\".*\n.*\"45\"", app.Screen(Popups));
+			app.Do("DcEventPopup(Clone)/Sprites/Close OnClick", "SpecialPurchasePopup(Clone)/ClickOK OnClick");
 
 			// The first full package, bought from the single DC event's popup.
 			BuyFirstFullPackage(app);

@@ -81,6 +81,12 @@ public class WordCardTests
 			app.Until(() => card.LoadEnd && card.ExistFile());
 			Assert.Equal("고양이", card.photoName.text);
 
+			// A page change leaves delete mode: the tap flips the card, which ends at its width.
+			app.Do(M + "UICommon/Trash OnClick", M + "UICommon/RightArrow OnClick", M + "UICommon/LeftArrow OnClick");
+			app.Until(() => card.LoadEnd);
+			app.Do("Card1 OnClick", "wait 1");
+			Assert.True(File.Exists(png));
+			Assert.Equal(1f, card.transform.localScale.x, 3);
 			app.Do(M + "UICommon/Trash OnClick");
 			Assert.NotNull(Find("Card1/Delete"));
 			app.Do("Card1 OnClick");
