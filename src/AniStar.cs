@@ -34,7 +34,7 @@ public class AniStar : BaseAnimation
 			{
 				sprite = GetComponent<UISprite>();
 			}
-			sprite.enabled = true;
+			if(sprite != null) sprite.enabled = true;
 			yield return new WaitForSeconds(0.5f);
 		}
 

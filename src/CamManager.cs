@@ -79,6 +79,7 @@ public class CamManager : MonoBehaviour, IInfoExecuter
 	{
 		Resources.UnloadAsset(cameraView.mainTexture);
 		Resources.UnloadAsset(viewCover.GetComponent<UITexture>().mainTexture);
+		if(webCam != null) webCam.Stop();
 	}
 	
 	public void SetActive(bool isActive, MyWordCardItem cardItem)
@@ -97,6 +98,7 @@ public class CamManager : MonoBehaviour, IInfoExecuter
 			return;
 		}
 		
+		if(snap != null) Destroy(snap);
 		snap = null;
 		StartCoroutine(CameraOn());
 	}
@@ -259,7 +261,9 @@ public class CamManager : MonoBehaviour, IInfoExecuter
 			return;
 		}
 
-		// Copies the current frame into a new ARGB32 texture before the camera is stopped.
+		// Copies the current frame into a new ARGB32 texture, in place of the last one, before the
+		// camera is stopped.
+		if(snap != null) Destroy(snap);
 		snap = new Texture2D(webCam.width, webCam.height, TextureFormat.ARGB32, false);
 		Color[] colorSet = webCam.GetPixels();
 		int count = colorSet.Length;

@@ -60,6 +60,7 @@ public class WordManager : CommonPopup
 	{
 		this.mainManager = mainManager;
 		this.root = mainManager.root;
+		orgHeight = root.minimumHeight;
 		SetPopupManager(popupManager, null);
 		
 		StartCoroutine(OpenPopup());
@@ -110,7 +111,6 @@ public class WordManager : CommonPopup
 
 		resolution = Mathf.Round(height / width * 100);
 
-		orgHeight = root.minimumHeight;
 		if(resolution-8f < RESOLUTION_4_3 && resolution+8f > RESOLUTION_4_3) {
 			root.minimumHeight = 760;
 			root.maximumHeight = 760;
