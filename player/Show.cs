@@ -24,11 +24,8 @@ public static class Show
 	static List<Transform> Roots()
 	{
 		List<Transform> roots = new List<Transform>();
-		foreach (Object o in Object.FindObjectsOfType(typeof(Transform)))
-		{
-			Transform t = (Transform)o;
+		foreach (Transform t in Object.FindObjectsOfType(typeof(Transform)))
 			if (t.parent == null) roots.Add(t);
-		}
 		return roots;
 	}
 
@@ -44,11 +41,11 @@ public static class Show
 		foreach (UIWidget w in t.GetComponents<UIWidget>())
 		{
 			if (!w.enabled) continue;
-			if (w is UISprite) sb.Append(" [sprite ").Append(((UISprite)w).spriteName);
-			else if (w is UILabel) sb.Append(" [label \"").Append(((UILabel)w).text).Append('"');
-			else if (w is UITexture)
+			if (w is UISprite sprite) sb.Append(" [sprite ").Append(sprite.spriteName);
+			else if (w is UILabel label) sb.Append(" [label \"").Append(label.text).Append('"');
+			else if (w is UITexture texture)
 			{
-				Texture tex = ((UITexture)w).mainTexture;
+				Texture tex = texture.mainTexture;
 				sb.Append(" [texture ").Append(tex == null ? "-" : tex.name == "" ? "(unnamed)" : tex.name);
 			}
 			else sb.Append(" [widget");

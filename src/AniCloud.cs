@@ -55,7 +55,7 @@ public class AniCloud : BaseAnimation
 				// Picks a new vertical drift every 10 to 39 frames, since the integer Random.Range
 				// excludes its max.
 				moveCount = Random.Range(10, 40);
-				yValue = (float)Random.Range(-yMoveStep, yMoveStep) * Time.deltaTime / ANIMATION_FRAME / aniSpeed;
+				yValue = Random.Range(-yMoveStep, yMoveStep) * Time.deltaTime / ANIMATION_FRAME / aniSpeed;
 			}
 			else
 			{

@@ -18,7 +18,7 @@ public class AniMainPororo : AniMainCharacter
 		// The eyes go out for the first half of the frames and back for the second. At 20 frames
 		// each step is 0.5, so they reach 5 units and return to orgEye.
 		float value = 10.0f / eyeAniFrame;
-		bool moveLeft = Random.Range(0,2) == 0 ? true : false;
+		bool moveLeft = Random.Range(0,2) == 0;
 		for(int j = 0; j < eyeLoopCount; j++)
 		{
 			for(int i = 0; i < eyeAniFrame; i++)

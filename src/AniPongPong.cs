@@ -23,8 +23,8 @@ public class AniPongPong : BaseAnimation
 		UISprite sprite = GetComponent<UISprite>();
 		// Resets to native size first, so adjScale is not compounded on each restart.
 		sprite.MakePixelPerfect();
-		sprite.height = (int)((float)sprite.height * adjScale);
-		sprite.width = (int)((float)sprite.width * adjScale);
+		sprite.height = (int)(sprite.height * adjScale);
+		sprite.width = (int)(sprite.width * adjScale);
 
 		yield return new WaitForSeconds( startDelay );
 		

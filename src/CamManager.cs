@@ -141,7 +141,7 @@ public class CamManager : MonoBehaviour, IInfoExecuter
 	
 	public void Step3()
 	{
-		string str = pictureName.value.Trim().ToString();
+		string str = pictureName.value.Trim();
 		// Any character in the Hangul compatibility jamo range rejects the name, clears it and
 		// returns to Step2.
 		for(int i = 0; i < str.Length; i++)
@@ -265,11 +265,7 @@ public class CamManager : MonoBehaviour, IInfoExecuter
 		// camera is stopped.
 		if(snap != null) Destroy(snap);
 		snap = new Texture2D(webCam.width, webCam.height, TextureFormat.ARGB32, false);
-		Color[] colorSet = webCam.GetPixels();
-		int count = colorSet.Length;
-		Color[] colors = new Color[count];
-		colors = colorSet;
-		snap.SetPixels(colors);
+		snap.SetPixels(webCam.GetPixels());
 		snap.Apply();
 
 		Step2();
@@ -307,7 +303,7 @@ public class CamManager : MonoBehaviour, IInfoExecuter
 	{
 		// Matches only U+3131 to U+318E, the Hangul compatibility jamo. Composed syllables fall
 		// outside this range.
-		if(0x3131 <= (int)ch && (int)ch <= 0x318e)
+		if(0x3131 <= ch && ch <= 0x318e)
 		{
 			return true;
 		}
@@ -318,14 +314,14 @@ public class CamManager : MonoBehaviour, IInfoExecuter
 	{
 		Util.Log("ExecuteYes");
 		string savePath = this.savePath + GetCaptureFileName();
-		string pictureName = this.pictureName.value.Trim().ToString();
+		string pictureName = this.pictureName.value.Trim();
 		if(pictureName == string.Empty)
 		{
 			Util.Log("no name!!");
 		}
 		else
 		{
-			Util.Log("name : " + pictureName + ":" + IsKorean(pictureName.ToCharArray()[0]));
+			Util.Log("name : " + pictureName + ":" + IsKorean(pictureName[0]));
 		}
 		// The PNG is written before the card is updated with its path; cardItem comes from
 		// SetActive.

@@ -49,7 +49,7 @@ public class ContentsGroupManager : MonoBehaviour, KidsLockListener
 		int total = GetContentsCount (contentsType);
 		// Each row holds three cells of 286 units plus a 60-unit margin; two extra cells are
 		// reserved beyond the lessons, so 8 lessons give ceil(10/3)=4 rows, 4*286+60=1204.
-		menuBackground.height = (int)Mathf.Ceil((float)(total + 2) / 3f) * 286 + 60;
+		menuBackground.height = (int)Mathf.Ceil((total + 2) / 3f) * 286 + 60;
 		
 		StartCoroutine(SetBottom());
 		

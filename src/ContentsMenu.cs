@@ -131,7 +131,7 @@ public class ContentsMenu : MonoBehaviour
 		transform.localPosition = orgPosition;
 		yield return null;
 		// Floating items start moving downward, the others upward.
-		bool yflag = true && (loopAniFlag == false);
+		bool yflag = loopAniFlag == false;
 		bool xflag = true;
 		
 		float moveValue = 0.5f;

@@ -209,8 +209,8 @@ public class MainManager : MonoBehaviour , IApiLoader , KidsLockListener  {
 
 	public void OpenReviewPopup () {
 		// The review info popup is shown only while the "show_review_info" preference is still 0.
-		bool reviewInfo = (UnityPrefs.GetInt("show_review_info", 0) == 0 ? false : true);
-		bool dualPopup = (AppData.Instance.dualPopup == null ? false : true);
+		bool reviewInfo = UnityPrefs.GetInt("show_review_info", 0) != 0;
+		bool dualPopup = AppData.Instance.dualPopup != null;
 
 		if(reviewPopupFlag || reviewInfo )
 		{
@@ -392,8 +392,7 @@ public class MainManager : MonoBehaviour , IApiLoader , KidsLockListener  {
 	
 	private string GetHexString(byte[] inputBytes)
 	{
-		string hexString =  System.BitConverter.ToString(inputBytes).Replace("-","");
-	return hexString;
+		return System.BitConverter.ToString(inputBytes).Replace("-","");
 	} 
 	
 	public void UnregisterPush () {

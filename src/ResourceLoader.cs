@@ -127,8 +127,7 @@ public class ResourceLoader
 
 	public static Texture2D GetTexture(string path)
 	{
-		Texture2D tex = Resources.Load<Texture2D> (path);
-		return tex;
+		return Resources.Load<Texture2D> (path);
 	}
 
 
