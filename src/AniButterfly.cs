@@ -39,7 +39,7 @@ public class AniButterfly : BaseAnimation {
 
 		int moveCount = 0;
 		float yValue = 0.0f;
-		bool r = moveLeft;
+		bool clockwise = moveLeft;
 		float moveStep = 0.0f;
 
 		int directionCount = 0;
@@ -61,16 +61,16 @@ public class AniButterfly : BaseAnimation {
 				transform.localPosition -= new Vector3(moveStep, yValue, 0);
 				// 左移動、z軸に回転する
 				if (transform.localEulerAngles .z > maxDegree || transform.localEulerAngles.z < 0) {
-					r = !r;
+					clockwise = !clockwise;
 				}
-				transform.Rotate(new Vector3(0, 0, r ? -zTmp : zTmp));
+				transform.Rotate(new Vector3(0, 0, clockwise ? -zTmp : zTmp));
 			} else {
 				transform.localPosition += new Vector3(moveStep, yValue, 0);
 				// 右移動、z軸に反対向きに回転する
 				if (transform.localEulerAngles.z < (360.0f-maxDegree) || transform.localEulerAngles.z > 360.0f) {
-					r = !r;
+					clockwise = !clockwise;
 				}
-				transform.Rotate(new Vector3(0, 0, r ? -zTmp : zTmp));
+				transform.Rotate(new Vector3(0, 0, clockwise ? -zTmp : zTmp));
 			}
 
 			// Y方向の移動数をコントロールします

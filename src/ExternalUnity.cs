@@ -16,8 +16,8 @@ public class ExternalUnity : IExternal {
         }
         // In the editor, a message with at least one '%', such as "a%b", is confirmed at once with
         // DialogYes.
-        string[] purroChina = message.Split("%".ToCharArray());
-        if(purroChina.Length >= 2) {
+        string[] messageParts = message.Split("%".ToCharArray());
+        if(messageParts.Length >= 2) {
             NativeManager.Instance.DialogYes();
         }
     }

@@ -165,10 +165,10 @@ public class MainManager : MonoBehaviour , IApiLoader , KidsLockListener  {
 			}
 
 
-			string _json = Util.ToStringJSon(_receiptjson, "productId");
+			string productId = Util.ToStringJSon(_receiptjson, "productId");
 
 			string _contentType = "application/json"; 
-			Packages package = InstanceDB.Instance.GetPackageForIAP(_json);
+			Packages package = InstanceDB.Instance.GetPackageForIAP(productId);
 
 			HttpInstance.Instance.GetPostHttpContent(
 				ApiUtil.GetApiPurchasePackage(package.Id.ToString()), 

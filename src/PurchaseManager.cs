@@ -29,33 +29,33 @@ public class PurchaseManager {
 	public static void SetFullPackagePurchase(int packageId)
 	{
 		//전체 패키지 구매 여부 (한글블럭 4단계, 자유단어 어휘력 UP, 자유단어 받아쓰기 UP)
-		Packages package = GetPackage (3);
-		if (package.Id == packageId) 
+		Packages fullPackage = GetPackage (3);
+		if (fullPackage.Id == packageId) 
 		{
-			AppData.Instance.FullPackagePurchased = package.Purchased;
+			AppData.Instance.FullPackagePurchased = fullPackage.Purchased;
 		}
 		
 		if (!AppData.Instance.FullPackagePurchased) 
 		{
-			Packages package2 = GetPackage (2);
-			Packages package3 = GetPackage (1);
-			AppData.Instance.FullPackagePurchased = package2.Purchased && package3.Purchased;
+			Packages consistsPackage = GetPackage (2);
+			Packages consonantPackage = GetPackage (1);
+			AppData.Instance.FullPackagePurchased = consistsPackage.Purchased && consonantPackage.Purchased;
 		}
 
 		//완전 자유 단어 구매
 		if(!AppAgent.USE_CATEGORY_SUBJECTWORD){return;}
 
-		Packages subjectPackage = GetPackage (5);
+		Packages fullV2Package = GetPackage (5);
 		
-		if (subjectPackage.Id == packageId) 
+		if (fullV2Package.Id == packageId) 
 		{
-			AppData.Instance.FullPackageV2Purchased = subjectPackage.Purchased;
+			AppData.Instance.FullPackageV2Purchased = fullV2Package.Purchased;
 		}
 		
 		if (!AppData.Instance.FullPackageV2Purchased) 
 		{
-			Packages package2 = GetPackage (4);
-			AppData.Instance.FullPackageV2Purchased = package2.Purchased && package.Purchased;
+			Packages subjectWordPackage = GetPackage (4);
+			AppData.Instance.FullPackageV2Purchased = subjectWordPackage.Purchased && fullPackage.Purchased;
 		}
 	}
 

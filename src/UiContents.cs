@@ -106,21 +106,21 @@ public class UiContents : MonoBehaviour, IZipperForMono
         {
             contentsInfo.Owner = this;
 
-            bool firstBuzzerMode = contentsType == "consonant";
+            bool isConsonant = contentsType == "consonant";
 			bool isSubjectWord = contentsType == "subjectword";
 
             // The first two consonant items and the first subjectword item are free. ReviewOpen
             // and PurchaeOpen pick the popup shown in EndContentsPlay.
-            contentsInfo.Immortal = ((firstBuzzerMode && charNumber <= 2) ||
+            contentsInfo.Immortal = ((isConsonant && charNumber <= 2) ||
                 (isSubjectWord && charNumber <= 1 ));
 
-            contentsInfo.ReviewOpen = (firstBuzzerMode && charNumber == 1);
-            contentsInfo.PurchaeOpen = ((firstBuzzerMode && charNumber == 2) ||
+            contentsInfo.ReviewOpen = (isConsonant && charNumber == 1);
+            contentsInfo.PurchaeOpen = ((isConsonant && charNumber == 2) ||
                 isSubjectWord && charNumber == 1);
 
             // Free items auto-download only once. The UnityPrefs flag stops a re-download after
             // the user has deleted them.
-            if ((isSubjectWord || firstBuzzerMode) &&
+            if ((isSubjectWord || isConsonant) &&
                 contentsInfo.Immortal &&
                 !contentsInfo.ExistContents() &&
 				!UnityPrefs.AleadyDownload(contentsInfo)) {

@@ -128,9 +128,9 @@ public class WebAsync {
 		// every request made afterwards, not only this one.
 		if(isSsl)
 		{
-			TextAsset taa = Util.cert;
+			TextAsset certAsset = Util.cert;
 			X509Certificate cert = new X509Certificate();
-			cert.Import(taa.bytes);
+			cert.Import(certAsset.bytes);
 			request.ClientCertificates.Add(cert);
 
 			TrustAllCert ValCallback = new TrustAllCert(cert);
@@ -220,9 +220,9 @@ public class WebAsync {
 
 		if(isSsl)
 		{
-			TextAsset taa = Util.cert;
+			TextAsset certAsset = Util.cert;
 			X509Certificate cert = new X509Certificate();
-			cert.Import(taa.bytes);
+			cert.Import(certAsset.bytes);
 			request.ClientCertificates.Add(cert);
 			
 			TrustAllCert ValCallback = new TrustAllCert(cert);
@@ -319,9 +319,9 @@ public class WebAsync {
 		
 		if(isSsl)
 		{
-			TextAsset taa = Util.cert;
+			TextAsset certAsset = Util.cert;
 			X509Certificate cert = new X509Certificate();
-			cert.Import(taa.bytes);
+			cert.Import(certAsset.bytes);
 			request.ClientCertificates.Add(cert);
 
 			TrustAllCert ValCallback = new TrustAllCert(cert);
@@ -420,9 +420,9 @@ public class WebAsync {
 		
 		if(isSsl)
 		{
-			TextAsset taa = Util.cert;
+			TextAsset certAsset = Util.cert;
 			X509Certificate cert = new X509Certificate();
-			cert.Import(taa.bytes);
+			cert.Import(certAsset.bytes);
 			request.ClientCertificates.Add(cert);
 			
 			TrustAllCert ValCallback = new TrustAllCert(cert);
@@ -585,11 +585,11 @@ public class WebAsync {
 		// Runs on a thread pool thread and only records the error message; the coroutine reads it
 		// once responded is true.
 		RequestState myRequestState = (RequestState)asyncResult.AsyncState;
-		WebRequest myWebRequest1 = myRequestState.webRequest;
+		WebRequest webRequest = myRequestState.webRequest;
 		//    if not timed out this will succeed else will ObjectDisposedException
 		try
 		{
-			myWebRequest1.EndGetResponse(asyncResult);
+			webRequest.EndGetResponse(asyncResult);
 		}
 		catch (WebException e) {
 			myRequestState.errorMessage = e.Message;

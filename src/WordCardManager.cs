@@ -36,10 +36,10 @@ public class WordCardManager : MonoBehaviour {
         
         List<Word> words = wordList[key];
 
-        foreach (Word Set in words) {
+        foreach (Word word in words) {
             // cardNumber is 1-based and picks the slot in cardList; a number outside 1..Count
             // throws.
-            cardList[(Set.cardNumber - 1)].SetWord(Set);
+            cardList[(word.cardNumber - 1)].SetWord(word);
         }
     }
 
