@@ -20,7 +20,7 @@ public class AniButterfly : BaseAnimation {
 		bool moveLeft = startMoveDirectionLeft;
 		// The butterfly turns at plus or minus width; with the default divisor, 1280 / 2 gives
 		// 640.
-		float width = 1280.0f/widthDivideValue;
+		float width = Constants.SCREEN_WIDTH/widthDivideValue;
 		// 位置を修正する
 		if (startMoveDirectionLeft) {
 			// A butterfly starting beyond the edge it heads away from is pulled 10 units inside,

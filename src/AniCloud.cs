@@ -22,7 +22,7 @@ public class AniCloud : BaseAnimation
 		bool moveLeft = startMoveDirectionLeft;
 		// Half-range is 1280 divided by widthDivideValue, e.g. 2.0 gives ±640. When rangeLimitType
 		// is true, widthDivideValue is used directly as the half-range.
-		float width = 1280.0f / widthDivideValue;
+		float width = Constants.SCREEN_WIDTH / widthDivideValue;
 		if(rangeLimitType == true)
 		{
 			width = widthDivideValue;

@@ -356,14 +356,14 @@ public class ContentsGroupManager : MonoBehaviour, KidsLockListener
 			aniCrong.Appear();
 			aniPororo.Disappear();
 			aniEdie.Disappear();
-			SetInfos(null, "consists", uiManager.GetCategory(2));
+			SetInfos(null, "consists", uiManager.GetCategory(Word.PACKAGE_CONSISTS));
 		}
 		else if (AppAgent.USE_CATEGORY_SUBJECTWORD && contentsType == "consists")
 		{
 			aniPororo.Disappear();
 			aniCrong.Disappear();
 			aniEdie.Appear();
-			SetInfos(null, "subjectword", uiManager.GetCategory(4));
+			SetInfos(null, "subjectword", uiManager.GetCategory(Word.PACKAGE_SUBJECTWORD));
 		}
 		else if (AppAgent.USE_CATEGORY_SUBJECTWORD && contentsType == "subjectword" ||
 				(AppAgent.USE_CATEGORY_SUBJECTWORD == false && contentsType == "consists"))
@@ -371,7 +371,7 @@ public class ContentsGroupManager : MonoBehaviour, KidsLockListener
 			aniPororo.Appear();
 			aniCrong.Disappear();
 			aniEdie.Disappear();
-			SetInfos(null, "consonant", uiManager.GetCategory(1));
+			SetInfos(null, "consonant", uiManager.GetCategory(Word.PACKAGE_CONSONANT));
 		}
 		
 		SpringPanel sp = springPanel.GetComponent<SpringPanel>();
@@ -418,7 +418,7 @@ public class ContentsGroupManager : MonoBehaviour, KidsLockListener
 	{
 		if (contentsType == "consonant")
 		{
-			uiManager.OpenWordPopup(1);
+			uiManager.OpenWordPopup(Word.WORD_MODE_CONSONANT);
 		}
 		else if (contentsType == "consists")
 		{
@@ -426,7 +426,7 @@ public class ContentsGroupManager : MonoBehaviour, KidsLockListener
 			// purchase popup opens.
 			if (package.Purchased)
 			{
-				uiManager.OpenWordPopup(2);
+				uiManager.OpenWordPopup(Word.WORD_MODE_CONSISTS);
 			}
 			else
 			{
@@ -435,13 +435,13 @@ public class ContentsGroupManager : MonoBehaviour, KidsLockListener
 		}
 		else if (contentsType == "subjectword")
 		{
-			uiManager.OpenWordPopup(4);
+			uiManager.OpenWordPopup(Word.WORD_MODE_SUBJECTWORD);
 		}
 	}
 	
 	public void OpenMyWordPopup()
 	{
-		uiManager.OpenWordPopup(3);
+		uiManager.OpenWordPopup(Word.WORD_MODE_MY_WORD);
 	}
 	
 	public void CancelAllDownload()

@@ -223,7 +223,7 @@ public class ContentsMenu : MonoBehaviour
 			yield return null;
 			// Rises 5 units per 60 fps frame, scaled by deltaTime to keep speed independent of
 			// frame rate.
-			transform.localPosition += new Vector3(0f, 5 * Time.deltaTime / 0.016666668f, 0f);
+			transform.localPosition += new Vector3(0f, 5 * Time.deltaTime / BaseAnimation.ANIMATION_FRAME, 0f);
 			// Above 800 the balloon is off screen, so the item is reset to its idle state.
 			if (transform.localPosition.y >= 800)
 			{

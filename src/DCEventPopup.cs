@@ -41,7 +41,7 @@ public class DCEventPopup : CommonPopup, ForceClosePopup {
 			Packages package = InstanceDB.Instance.GetPackage(dcEvent.GetLinkTarget());
 			products = InstanceDB.Instance.GetProducts(package.Iap);
 		} else {
-			products = InstanceDB.Instance.GetMainProducts(5);
+			products = InstanceDB.Instance.GetMainProducts(Word.PACKAGE_FULL_V2);
 		}
 		
 		packagePrice.text = Util.GetUIPrice(products.OffPrice);

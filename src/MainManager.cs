@@ -29,7 +29,7 @@ public class MainManager : MonoBehaviour , IApiLoader , KidsLockListener  {
 		root.manualHeight = AppData.Instance.ScreenHeight;
 		// The clip area is centered on a 720-unit design height; for example a height of 2275
 		// gives a y offset of -(2275-720)/2 = -777.5.
-		contentsGroup.clipRange = new Vector4(0f, -(AppData.Instance.ScreenHeight-720)/2f, 1280f, AppData.Instance.ScreenHeight);
+		contentsGroup.clipRange = new Vector4(0f, -(AppData.Instance.ScreenHeight-Constants.SCREEN_HEIGHT)/2f, Constants.SCREEN_WIDTH, AppData.Instance.ScreenHeight);
 
 		if(AppData.Instance.ScreenHeight > 750)
 		{
@@ -96,7 +96,7 @@ public class MainManager : MonoBehaviour , IApiLoader , KidsLockListener  {
 		}else if(AppAgent.USE_CATEGORY_SUBJECTWORD && AppData.Instance.FullPackagePurchased && !AppData.Instance.FullPackageV2Purchased && InstanceDB.Instance.IsOpenThirdDCEvent()&& AppData.Instance.eventList.Count>1){
 			popupManager.OpenDCEventPopup(AppData.Instance.eventList[ AppData.Instance.eventList.Count - 1]);
 		}else if(AppData.Instance.dualPopup!=null&&InstanceDB.Instance.IsOpenDCEvent()){
-			popupManager.OpenDualEventPopup(0);
+			popupManager.OpenDualEventPopup(DualEventPopup.DUAL_EVENT_START);
 		} else if(AppData.Instance.dcevent!=null&&InstanceDB.Instance.IsOpenDCEvent()){
 			popupManager.OpenDCEventPopup(false);
 		} else if(AppData.Instance.appEvent!=null){
@@ -216,7 +216,7 @@ public class MainManager : MonoBehaviour , IApiLoader , KidsLockListener  {
 		{
 			if(dualPopup && InstanceDB.Instance.IsOpenDCEvent())
 			{
-				popupManager.OpenDualEventPopup(1);
+				popupManager.OpenDualEventPopup(DualEventPopup.DUAL_EVENT_CONTENTS);
 			}
 			else
 			{

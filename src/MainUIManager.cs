@@ -79,7 +79,7 @@ public class MainUIManager : MonoBehaviour, KidsLockListener {
 		}
 		consonant.parent = gameObject.transform;
 		aniCharacter = aniPororo;
-		OpenContentsMenu("consonant", 1);
+		OpenContentsMenu("consonant", Word.PACKAGE_CONSONANT);
 	}
 	
 	public void OpenConsists () {
@@ -88,7 +88,7 @@ public class MainUIManager : MonoBehaviour, KidsLockListener {
 		}
 		consists.parent = gameObject.transform;
 		aniCharacter = aniCrong;
-		OpenContentsMenu("consists", 2);
+		OpenContentsMenu("consists", Word.PACKAGE_CONSISTS);
 	}
 	
 	public void OpenSubjectWord () {
@@ -97,7 +97,7 @@ public class MainUIManager : MonoBehaviour, KidsLockListener {
 		}
 		subjectword.parent = gameObject.transform;
 		aniCharacter = aniEdie;
-		OpenContentsMenu("subjectword", 4);
+		OpenContentsMenu("subjectword", Word.PACKAGE_SUBJECTWORD);
 	}
 	
 	public Category GetCategory (int categoryId) {

@@ -96,7 +96,7 @@ public class MoveNextMenu : MonoBehaviour, IInfoExecuter
             yield return null;
             // Scales the step to frame time: 10 units per 1/60 s frame, so 20 units per frame at
             // 30 fps.
-            this.transform.localPosition += new Vector3(10 * Time.deltaTime / 0.0166666675f, 0, 0);
+            this.transform.localPosition += new Vector3(10 * Time.deltaTime / BaseAnimation.ANIMATION_FRAME, 0, 0);
         }
         yield return null;
         

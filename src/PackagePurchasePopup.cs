@@ -28,15 +28,15 @@ public class PackagePurchasePopup : CommonPopup {
 
 		Packages package = InstanceDB.Instance.GetPackage(category.Packages[0]);
 		// This path sets the texture and alpha directly instead of calling SetBackground. The full
-		// package is main products 5 here and 3 otherwise.
+		// package is PACKAGE_FULL_V2's main products here and PACKAGE_FULL's otherwise.
 		if(AppAgent.USE_CATEGORY_SUBJECTWORD) {
 			background.mainTexture = ResourceLoader.GetFullPackageBackground(category);
 			background.alpha = 1;
-			fullProducts = InstanceDB.Instance.GetMainProducts(5);
+			fullProducts = InstanceDB.Instance.GetMainProducts(Word.PACKAGE_FULL_V2);
 		}
 		else {
 			SetBackground(package.PurchaseImg);
-			fullProducts = InstanceDB.Instance.GetMainProducts(3);
+			fullProducts = InstanceDB.Instance.GetMainProducts(Word.PACKAGE_FULL);
 		}
 		products = InstanceDB.Instance.GetMainProducts(category.DisplayOrder);
 		

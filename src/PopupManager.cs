@@ -87,11 +87,11 @@ public class PopupManager : MonoBehaviour, KidsLockListener {
 	}
 	
 	/// <summary>
-	/// Mode 3 opens the personal word-card prefab. Every other mode opens the shared one.
+	/// The my-word mode opens the personal word-card prefab. Every other mode opens the shared one.
 	/// </summary>
 	public WordManager OpenWordPopup(MainManager mainManager, int mode) {
 		GameObject obj = null;
-		if(mode != 3)
+		if(mode != Word.WORD_MODE_MY_WORD)
 			obj = GetPopupObject(POPUP_WORD_CARD);
 		else
 			obj = GetPopupObject(POPUP_MY_WORD_CARD);
@@ -165,10 +165,10 @@ public class PopupManager : MonoBehaviour, KidsLockListener {
 	}
 	
 	/// <summary>
-	/// Category 5 is loaded into the full-package prefab, which uses PackagePurchasePopup too.
+	/// The PACKAGE_FULL_V2 category is loaded into the full-package prefab, which uses PackagePurchasePopup too.
 	/// </summary>
 	public void OpenFullPacakgePurchasePopup() {
-		Category category = InstanceDB.Instance.GetCategory(5);
+		Category category = InstanceDB.Instance.GetCategory(Word.PACKAGE_FULL_V2);
 		GameObject popup = GetPopupObject(POPUP_FULL_PACKAGE_PURCHASE);
 		PackagePurchasePopup purchasePopup = popup.GetComponent<PackagePurchasePopup>();
 		purchasePopup.SetInfos(this, category);

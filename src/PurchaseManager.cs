@@ -29,7 +29,7 @@ public class PurchaseManager {
 	public static void SetFullPackagePurchase(int packageId)
 	{
 		//전체 패키지 구매 여부 (한글블럭 4단계, 자유단어 어휘력 UP, 자유단어 받아쓰기 UP)
-		Packages fullPackage = GetPackage (3);
+		Packages fullPackage = GetPackage (Word.PACKAGE_FULL);
 		if (fullPackage.Id == packageId) 
 		{
 			AppData.Instance.FullPackagePurchased = fullPackage.Purchased;
@@ -37,15 +37,15 @@ public class PurchaseManager {
 		
 		if (!AppData.Instance.FullPackagePurchased) 
 		{
-			Packages consistsPackage = GetPackage (2);
-			Packages consonantPackage = GetPackage (1);
+			Packages consistsPackage = GetPackage (Word.PACKAGE_CONSISTS);
+			Packages consonantPackage = GetPackage (Word.PACKAGE_CONSONANT);
 			AppData.Instance.FullPackagePurchased = consistsPackage.Purchased && consonantPackage.Purchased;
 		}
 
 		//완전 자유 단어 구매
 		if(!AppAgent.USE_CATEGORY_SUBJECTWORD){return;}
 
-		Packages fullV2Package = GetPackage (5);
+		Packages fullV2Package = GetPackage (Word.PACKAGE_FULL_V2);
 		
 		if (fullV2Package.Id == packageId) 
 		{
@@ -54,7 +54,7 @@ public class PurchaseManager {
 		
 		if (!AppData.Instance.FullPackageV2Purchased) 
 		{
-			Packages subjectWordPackage = GetPackage (4);
+			Packages subjectWordPackage = GetPackage (Word.PACKAGE_SUBJECTWORD);
 			AppData.Instance.FullPackageV2Purchased = subjectWordPackage.Purchased && fullPackage.Purchased;
 		}
 	}

@@ -138,11 +138,11 @@ public class ResourceLoader
 
 	public static Texture2D GetFullPackageBackground(Category category)
 	{
-		if (category.DisplayOrder == 1) 
+		if (category.DisplayOrder == Word.PACKAGE_CONSONANT) 
 		{
 			return GetTexture (IMAGE_POPUP_CONSONANT);
 		}
-		else if(category.DisplayOrder == 2)
+		else if(category.DisplayOrder == Word.PACKAGE_CONSISTS)
 		{
 			return GetTexture (IMAGE_POPUP_CONSISTS);
 		}

@@ -111,8 +111,8 @@ public class UiContents : MonoBehaviour, IZipperForMono
 
             // The first two consonant items and the first subjectword item are free. ReviewOpen
             // and PurchaeOpen pick the popup shown in EndContentsPlay.
-            contentsInfo.Immortal = ((isConsonant && charNumber <= 2) ||
-                (isSubjectWord && charNumber <= 1 ));
+            contentsInfo.Immortal = ((isConsonant && charNumber <= Word.WORD_FREE_CONSONANT) ||
+                (isSubjectWord && charNumber <= Word.WORD_FREE_SUBJECTWORD));
 
             contentsInfo.ReviewOpen = (isConsonant && charNumber == 1);
             contentsInfo.PurchaeOpen = ((isConsonant && charNumber == 2) ||

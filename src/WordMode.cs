@@ -23,7 +23,7 @@ public class WordMode {
 		}
 
 		switch(mode) {
-		// Any mode other than 2, 3 or 4 gets the consonant settings.
+		// Any other mode gets the consonant settings.
 		default:
 			inst.maxWordCount = 14;
 			inst.prefix = "c";
@@ -33,7 +33,7 @@ public class WordMode {
 			inst.imageHeight = 96;
 			inst.scaleFactor = 270;
 			break;
-		case 2:
+		case Word.WORD_MODE_CONSISTS:
 			inst.maxWordCount = 10;
 			inst.prefix = "d";
 			inst.wordType = "consists";
@@ -42,7 +42,7 @@ public class WordMode {
 			inst.imageHeight = 85;
 			inst.scaleFactor = 270;
 			break;
-		case 3:
+		case Word.WORD_MODE_MY_WORD:
 			inst.maxWordCount = 2;
 			inst.prefix = "";
 			inst.wordType = "myword";
@@ -51,7 +51,7 @@ public class WordMode {
 			inst.imageHeight = 0;
 			inst.scaleFactor = 0;
 			break;
-		case 4:
+		case Word.WORD_MODE_SUBJECTWORD:
 			inst.maxWordCount = 10;
 			inst.prefix = "t";
 			inst.wordType = "subjectword";

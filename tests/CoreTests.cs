@@ -28,16 +28,16 @@ public class CoreTests
 			LoadCatalog(app);
 			Assert.True(InstanceDB.Instance.IsOpenDCEvent());
 			Assert.True(InstanceDB.Instance.IsOpenThirdDCEvent());
-			Buy(1);
+			Buy(Word.PACKAGE_CONSONANT);
 			Assert.True(InstanceDB.Instance.IsOpenDCEvent());
 			Assert.False(AppData.Instance.FullPackagePurchased);
-			Buy(2);
+			Buy(Word.PACKAGE_CONSISTS);
 			Assert.False(InstanceDB.Instance.IsOpenDCEvent());
 			Assert.True(AppData.Instance.FullPackagePurchased);
 			Assert.False(AppData.Instance.FullPackageV2Purchased);
-			Buy(4);
+			Buy(Word.PACKAGE_SUBJECTWORD);
 			Assert.False(AppData.Instance.FullPackageV2Purchased);
-			Buy(3);
+			Buy(Word.PACKAGE_FULL);
 			Assert.True(AppData.Instance.FullPackageV2Purchased);
 		}
 	}
@@ -49,11 +49,11 @@ public class CoreTests
 		{
 			AppAgent.Init("device", "G", "1.0.0", "ko");
 			LoadCatalog(app);
-			Buy(3);
+			Buy(Word.PACKAGE_FULL);
 			Assert.False(InstanceDB.Instance.IsOpenDCEvent());
 			Assert.True(AppData.Instance.FullPackagePurchased);
-			Assert.True(InstanceDB.Instance.GetPackage(InstanceDB.Instance.GetCategory(1).Packages[0]).Purchased);
-			Assert.False(InstanceDB.Instance.GetPackage(InstanceDB.Instance.GetCategory(4).Packages[0]).Purchased);
+			Assert.True(InstanceDB.Instance.GetPackage(InstanceDB.Instance.GetCategory(Word.PACKAGE_CONSONANT).Packages[0]).Purchased);
+			Assert.False(InstanceDB.Instance.GetPackage(InstanceDB.Instance.GetCategory(Word.PACKAGE_SUBJECTWORD).Packages[0]).Purchased);
 		}
 	}
 

@@ -28,7 +28,7 @@ public class StartupTests
 			app.Start();
 			app.ToMain();
 			Assert.Equal(copies, Count(app.Output, "file copy end"));
-			Assert.NotNull(InstanceDB.Instance.GetCategory(1));
+			Assert.NotNull(InstanceDB.Instance.GetCategory(Word.PACKAGE_CONSONANT));
 		}
 	}
 
